@@ -9,6 +9,7 @@ public class EnablePostEffects : MonoBehaviour
     
 	void Awake ()
 	{
+		EnableEffects();
 	}
 	
     /// <summary>

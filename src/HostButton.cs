@@ -1,5 +1,4 @@
 using UnityEngine;
-using I2.Loc;
 
 /// <summary>
 /// Menu button for a host in the server list; the getters below read hostInfo and need

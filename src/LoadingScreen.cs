@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using I2.Loc;
 using System.Collections.Generic;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using OuyaSDK;
-using JsonFx.Json;
 
 public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurchaseListener {
 	

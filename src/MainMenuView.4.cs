@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using NORDEVEX.Unity;
 using OuyaSDK;
 
 public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurchaseListener

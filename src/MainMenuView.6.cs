@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using OuyaSDK;
-using Prime31;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using System;
 
-using LitJson;
 using System.Security;
 
 public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener, OuyaSDK.IPurchaseListener {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using I2.Loc;
 
 /// <summary>
 /// Blinking controller hints for move, shoot and jump; destroys itself once all three are hidden.
