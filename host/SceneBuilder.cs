@@ -144,17 +144,7 @@ namespace Host
 					return go;
 				return type == typeof(Transform) ? go.transform : c;
 			}
-			UnityEngine.Object asset;
-			if (type == typeof(Material))
-				asset = new Material(name);
-			else if (type == typeof(Texture2D))
-				asset = new Texture2D(64, 64);
-			else if (type == typeof(RenderTexture))
-				asset = new RenderTexture(64, 64, 24);
-			else
-				asset = (UnityEngine.Object)Activator.CreateInstance(type, true);
-			asset.name = name;
-			return asset;
+			return Engine.BlankAsset(type, name);
 		}
 	}
 }

@@ -29,6 +29,8 @@ namespace UnityEngine
 		// Every error and exception logged since the last Reset.
 		public static readonly List<string> Errors = new List<string>();
 		public static bool QuitRequested { get; private set; }
+		// The device's model (Android's Build.MODEL), a setting of the host.
+		public static string DeviceModel = Environment.MachineName;
 		public static event Action<string> OnLog;
 
 		public static void Log(string message)
@@ -327,6 +329,22 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in ActiveBehaviours())
 					Messages.SendWithOptionalArgument(mb, "OnLevelWasLoaded", index);
 			}
+		}
+
+		// A blank asset (material, texture, clip, ...) of that type and name.
+		public static Object BlankAsset(Type type, string name)
+		{
+			Object asset;
+			if (type == typeof(Material))
+				asset = new Material(name);
+			else if (type == typeof(Texture2D))
+				asset = new Texture2D(64, 64);
+			else if (type == typeof(RenderTexture))
+				asset = new RenderTexture(64, 64, 24);
+			else
+				asset = (Object)Activator.CreateInstance(type, true);
+			asset.name = name;
+			return asset;
 		}
 
 		internal static void RequestLevel(string name, bool additive)
