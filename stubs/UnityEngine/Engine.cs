@@ -75,6 +75,8 @@ namespace UnityEngine
 
 		// Other parts of the stand-in (network, tweens) clear their state here.
 		public static event Action ResetHooks;
+		// Called at the start of every frame, before the scripts run (the network delivers here).
+		public static event Action FrameHooks;
 
 		public static void RegisterScene(string name, Action build)
 		{
@@ -414,6 +416,8 @@ namespace UnityEngine
 		public static void RunFrame()
 		{
 			Time.BeginFrame(FrameTime);
+			if (FrameHooks != null)
+				FrameHooks();
 
 			foreach (MonoBehaviour mb in ActiveBehaviours())
 				if (!mb.started && Runs(mb))
