@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using OuyaSDK;
+using static OuyaSDK;
 
 public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurchaseListener {
 	

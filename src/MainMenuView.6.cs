@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using OuyaSDK;
+using static OuyaSDK;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
-using OuyaSDK;
+using static OuyaSDK;
 using UnityEngine;
 
 public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurchaseListener
