@@ -21,6 +21,7 @@ namespace Host
 			Engine.Reset();
 			PlayerPrefs.UseFile(Environment.GetEnvironmentVariable("GAME_PREFS_FILE") ?? "playerprefs.txt");
 			Engine.DeviceModel = Environment.GetEnvironmentVariable("GAME_DEVICE_MODEL") ?? Environment.MachineName;
+			Scenes.LanBroadcast = Environment.GetEnvironmentVariable("GAME_LAN_BROADCAST") ?? Scenes.LanBroadcast;
 			Scenes.Register();
 			Engine.LoadLevelNow(Scenes.MainMenu, false);
 

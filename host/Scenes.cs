@@ -8,6 +8,9 @@ namespace Host
 	public static class Scenes
 	{
 		public const string MainMenu = "MainMenu";
+		// Where LanBroadcastService sends its announcements (GAME_LAN_BROADCAST); the builders put it
+		// into the service's broadcastAddress.
+		public static string LanBroadcast = "255.255.255.255";
 
 		public static void Register()
 		{

@@ -16,6 +16,7 @@ public class LanBroadcastService : MonoBehaviour {
 
 	string strMessage = string.Empty;
 	public string port = "6767";
+	public string broadcastAddress = IPAddress.Broadcast.ToString();
 	public string strToSend = "nomessagehere";
 
 	private float intervalMessageSending = 0.2f;
@@ -42,7 +43,7 @@ public class LanBroadcastService : MonoBehaviour {
 		        try
 		        {
 		            byte[] objByteMessageToSend = Encoding.Unicode.GetBytes(strToSend);
-		            objUDPClient.Send(objByteMessageToSend, objByteMessageToSend.Length, new IPEndPoint(IPAddress.Broadcast, Convert.ToInt32(port)));
+		            objUDPClient.Send(objByteMessageToSend, objByteMessageToSend.Length, new IPEndPoint(IPAddress.Parse(broadcastAddress), Convert.ToInt32(port)));
 		        }
 		        catch (Exception e)
 		        {

@@ -83,7 +83,7 @@ public class TestGCWithRPC : MonoBehaviour
         networkView.RPC("GCSendStringRPC", Network.isServer ? RPCMode.Others : RPCMode.Server, "GamePlayController", methodToCall, parameters);
     }
 
-    public void SendMessageToAllPeersWithBytes(string methodToCall, byte[] parameters, bool reliability)
+    public void SendMessageToAllPeersWithBytes(string methodToCall, byte[] parameters, bool reliability = true)
     {
         networkView.RPC("GCSendByteRPC", Network.isServer ? RPCMode.Others : RPCMode.Server, "GamePlayController", methodToCall, (parameters));
     }

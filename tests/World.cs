@@ -11,7 +11,7 @@ namespace Tests
 {
 	/// <summary>
 	/// Each test starts in a fresh world: no objects, the start's scene builders registered, prefs
-	/// in memory, the game's log kept in Log.
+	/// in memory, LAN announcements sent to this machine, the game's log kept in Log.
 	/// </summary>
 	public abstract class World
 	{
@@ -23,6 +23,7 @@ namespace Tests
 			Engine.Out = Log;
 			PlayerPrefs.UseFile(null);
 			Scenes.Register();
+			Scenes.LanBroadcast = "127.0.0.1";
 		}
 
 		// One object with the script, its unset fields filled as the start's builders fill them.
