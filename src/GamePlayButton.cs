@@ -52,7 +52,7 @@ public class GamePlayButton : MonoBehaviour
 		//apply them to the game
 		transform.position = Camera.main.ViewportToWorldPoint (new Vector3 (prefPoz.x, prefPoz.y, -Camera.main.transform.position.z + xForm.position.z));
 		//calculate the pixel based boundaries for touch input
-		buttonPixelBoundaries = InputManager.TranslateButtonPoz (collider, Camera.main);
+		buttonPixelBoundaries = Camera.main.ColliderRectangleBoundaries(collider);
 	}
 		
 	void Update ()

@@ -63,12 +63,12 @@ public class InputController : MonoBehaviour
         Camera uiCamera = Camera.main;
         // Bounds are captured once from the colliders, so they must be rebuilt whenever a button
         // moves, scales or the collider changes.
-        boundsAttack = InputManager.TranslateButtonPoz(buttonAttack.collider, uiCamera);
-        boundsJump = InputManager.TranslateButtonPoz(buttonJump.collider, uiCamera);
-        boundsLeft = InputManager.TranslateButtonPoz(buttonLeft.collider, uiCamera);
-        boundsRight = InputManager.TranslateButtonPoz(buttonRight.collider, uiCamera);
-        boundsPause = InputManager.TranslateButtonPoz(buttonPause.collider, uiCamera);
-        boundsPerk = InputManager.TranslateButtonPoz(buttonPerk.collider, uiCamera);
+        boundsAttack = uiCamera.ColliderRectangleBoundaries(buttonAttack.collider);
+        boundsJump = uiCamera.ColliderRectangleBoundaries(buttonJump.collider);
+        boundsLeft = uiCamera.ColliderRectangleBoundaries(buttonLeft.collider);
+        boundsRight = uiCamera.ColliderRectangleBoundaries(buttonRight.collider);
+        boundsPause = uiCamera.ColliderRectangleBoundaries(buttonPause.collider);
+        boundsPerk = uiCamera.ColliderRectangleBoundaries(buttonPerk.collider);
 
         // The zoom area starts at the highest top edge among the four action buttons, so pinches
         // never overlap them; its width ends at the pause button's left edge.

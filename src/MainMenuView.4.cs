@@ -697,7 +697,7 @@ public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurcha
 				// branch never does.
 				if(Network.connections.Length >= 0)
 				{
-					DebugConsole.LogAndrei(PrefsWriter.PlayMode.ToString());
+					DebugMuffin.LogAndrei(PrefsWriter.PlayMode.ToString());
 					var parameters = StringUtils.GetCommaSeparatedParams("GamePlay", PrefsWriter.GetValue<int>("LevelToLoad", 2));
 					// The host sends the load message to its peers and then calls the same loader
 					// directly, because the broadcast does not reach the sender.

@@ -375,7 +375,7 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
 	}
 	
 	[RPC] public void OnPlayerConnectedGC(string data) {
-		DebugConsole.LogRenrania("OnPlayerConnectedGC");
+		DebugMuffin.LogRenrania("OnPlayerConnectedGC");
 		if(!isGCInterface)
             StartMatch();
 		isGCInterface = false;
@@ -425,7 +425,7 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
     /// This function is called when the match is created (for the joiner)
     /// </summary>
 	public void GetOthersPlayModeGC(string s) {
-		DebugConsole.LogRenrania("GetOthersPlayModeGC");
+		DebugMuffin.LogRenrania("GetOthersPlayModeGC");
 		TestGCWithRPC.Instance.SendMessageToAllPeersWithString("SendPlayModeGC", ((int) PrefsWriter.PlayMode).ToString(), true);
 	}
 	
@@ -433,12 +433,12 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
     /// This function is called when the match is created (for the inviter)
     /// </summary>
 	public void SendPlayModeGC(string s) {
-		DebugConsole.LogRenrania("SendPlayModeGC " + (PlayMode) int.Parse(s));
+		DebugMuffin.LogRenrania("SendPlayModeGC " + (PlayMode) int.Parse(s));
         PrefsWriter.PlayMode = (PlayMode) int.Parse(s);
 	}
 	
 	private void OnMatchmakerFoundMatch(int count) {
-		DebugConsole.LogRenrania("OnMatchmakerFoundMatch");
+		DebugMuffin.LogRenrania("OnMatchmakerFoundMatch");
 		isGCInterface = true;
 
 		if(invitedToPlay) {
@@ -589,13 +589,13 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
 	}
 	
 	private void OnMatchmakerCancelled() {
-		DebugConsole.LogRenrania("OnMatchmakerCancelled");
+		DebugMuffin.LogRenrania("OnMatchmakerCancelled");
 		ResetOnlineMultiplayerVariables();
 		ShowOnlineModeMenu(true);
 	}
 	
 	private void OnInviteRequestWasReceived() {
-		DebugConsole.LogRenrania("OnInviteRequestWasReceived");
+		DebugMuffin.LogRenrania("OnInviteRequestWasReceived");
 		invitedToPlay = true;
 	}
 	
@@ -603,12 +603,12 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
 	}
 	
 	private void OnFindMatchFinished(int count) {
-		DebugConsole.LogRenrania("OnFindMatchFinished");
+		DebugMuffin.LogRenrania("OnFindMatchFinished");
 		ResetOnlineMultiplayerVariables();
 	}
 	
 	private void OnFindMatchFailed(string error) {
-		DebugConsole.LogRenrania("OnFindMatchFailed");
+		DebugMuffin.LogRenrania("OnFindMatchFailed");
 		ResetOnlineMultiplayerVariables();
 	}
 	
@@ -695,7 +695,7 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
 	}
 
     public void OuyaGetProductsOnSuccess( List<OuyaSDK.Product> products ) {
-        if(ouyaRequestType == ProductsRequestType.BuyPoints) {
+        if(ouyaRequestType == OuyaRequestType.BUY_POINTS) {
             ouyaProductsToBuy = new List<OuyaSDK.Product>(products);
             purchaseStatusMessage.SetText(string.Empty, true);
             ShowBuyPointsMenuOuya(true, products);

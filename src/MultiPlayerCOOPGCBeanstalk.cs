@@ -714,7 +714,7 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 		this.inst.SetMuffinColor(Color.yellow, 1);
 		if (this.isOnlineMultiplayerServer)
 		{
-			DebugConsole.LogAndrei("Go Solo Server");
+			DebugMuffin.LogAndrei("Go Solo Server");
 			this.inst.muffinPools[1][0].gameObject.SetActive(false);
 		}
 		else

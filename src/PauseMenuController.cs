@@ -785,10 +785,10 @@ public class PauseMenuController : MonoBehaviour, OuyaSDK.IGetProductsListener, 
 		pauseCamera.enabled = true;
 		buttonResumeGame.transform.parent.gameObject.SetActive(true);
 		
-		buttonQuitToMenu.ButtonPixelBoundaries = InputManager.TranslateButtonPoz(buttonQuitToMenu.collider, pauseCamera);
-		buttonResumeGame.ButtonPixelBoundaries = InputManager.TranslateButtonPoz(buttonResumeGame.collider, pauseCamera);
-		buttonOptions.ButtonPixelBoundaries = InputManager.TranslateButtonPoz(buttonOptions.collider, pauseCamera);
-		buttonHelp.ButtonPixelBoundaries = InputManager.TranslateButtonPoz(buttonHelp.collider, pauseCamera);
+		buttonQuitToMenu.ButtonPixelBoundaries = pauseCamera.ColliderRectangleBoundaries(buttonQuitToMenu.collider);
+		buttonResumeGame.ButtonPixelBoundaries = pauseCamera.ColliderRectangleBoundaries(buttonResumeGame.collider);
+		buttonOptions.ButtonPixelBoundaries = pauseCamera.ColliderRectangleBoundaries(buttonOptions.collider);
+		buttonHelp.ButtonPixelBoundaries = pauseCamera.ColliderRectangleBoundaries(buttonHelp.collider);
 			
 		pauseCamera.enabled = false;
 		buttonResumeGame.transform.parent.gameObject.SetActive(false);
