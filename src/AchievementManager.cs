@@ -592,7 +592,7 @@ public class AchievementManager
                     continue;
                 }
 
-                if (PrefsWriter.GetValueCSPM<int>(character.ToString(), 0, upgrade) != 2)
+                if (PrefsWriter.GetValueCSPM<int>(character.ToString(), 0, -1, upgrade) != 2)
                 {
                     fullHouseAchieved = false;
                     break;
