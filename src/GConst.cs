@@ -40,7 +40,7 @@ public static class GConst
 		get { return PrefsWriter.GetValue<bool>(Prefs.DEMO_MODE_CHARACTERS, true); }
 	}
 
-	public static string[] LEVEL_NAMES = { "Meadow", "Forest", "Caves", "Desert", "Winter", "Castle", "Swamp", "Volcano", "Beanstalk" };
+	public static string[] LEVEL_NAMES = { "Bridge", "Forest", "Graveyard", "Windmill", "Castle", "GhostTown", "Christmas", "LavaPit", "Beanstalk" };
 	/// <summary>
 	/// Muffins gathered in one run, and the player level, that unlock each level.
 	/// </summary>
@@ -121,4 +121,8 @@ public static class GConst
 		text.SetText("NEXT_UNLOCK");
 		required.SetText(Language.Instance.GetText("REQUIRED") + ": " + muffinCount);
 	}
+
+	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
+	public static void AddLanguageListeners(MainMenuView view) { SKELETON(); }
+	public static void HandleRestorePurchasesAndFullVersionButtonKorean(MainMenuView view) { SKELETON(); }
 }

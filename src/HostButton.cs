@@ -31,6 +31,13 @@ public class HostButton : Button
 		}
 	}
 
+	// The older host list's calls (MainMenuView.PollHostList).
+	public string serverIP { set { hostInfo.serverIP = value; } }
+	public void SetMessage(string message) { buttonText.SetText(message); }
+	public void Clear() { hostInfo = new HostInfo(); }
+	public void SetMaxLevelUnlockedName(string name) { hostInfo.maxLevelUnlockedName = name; }
+	public void SetActive(bool active) { gameObject.SetActive(active); }
+
 	public override TextMesh buttonText {
 		get {
 			return buttonTextMesh;

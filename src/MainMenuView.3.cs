@@ -640,7 +640,7 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
 
     public void SetHostButtonsEnabled(bool p)
     {
-        HostButton[] hostButtons = this.hostArray.Items;
+        HostButton[] hostButtons = this.hostArray.Items.ToArray();
         for (int i = 0; i < hostButtons.Length; i++)
         {
             HostButton hostButton = hostButtons[i];
@@ -658,7 +658,7 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
         this.buttonBackCredits.transform.parent.gameObject.SetActive(aValue);
         if (aValue && !GConst.ChinaMobile)
         {
-            this.textSocoCredits.gameObject.SetActive(false);
+            this.textRennetixCredits.gameObject.SetActive(false);
         }
         if (aValue)
         {

@@ -785,7 +785,7 @@ public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurcha
                 buttonForceUnlockLevel.gameObject.SetActive(false);
             }
         }
-        else if (!IsLevelUnlocked(target.Index))
+        else if (!IsLevelUnlocked(target.Index, true))
         {
             if (buttonForceUnlockLevel)
             {

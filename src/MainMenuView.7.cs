@@ -305,7 +305,7 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
        	hostInfoMessagesReceived.Clear();
         lanBroadcastService.StartSearchBroadCasting(OnServerFound);
 		mustPollHostList = true;
-        StartCoroutine( PollHostList( aHostArray, aStatusTextMesh ) );
+        StartCoroutine( DisplayHosts( aStatusTextMesh, aHostArray ) );
     }
 	
 	public void StopLookingForServers() {

@@ -67,4 +67,9 @@ public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurcha
 		lanBroadcastService.StopBroadCasting();
 		aStatusTextMesh.gameObject.SetActive(false);
 	}
+
+	IEnumerator WaitMsOrUntilStopCommand(float milliseconds) {
+		for (float waited = 0f; waited < milliseconds / 1000f && mustPollHostList; waited += Time.deltaTime)
+			yield return null;
+	}
 }

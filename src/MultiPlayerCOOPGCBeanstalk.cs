@@ -561,7 +561,7 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 				{
 					// Height is measured from initialHeight and only grows per player.
 					// maxHeightReached is the best of both, and that drives the displayed score.
-					float num = playerController.XForm.position.y - this.initialHeight;
+					float num = playerController.XForm.position.y - initialHeight;
 					if (num > this.heightReachedPerPlayer[playerController])
 					{
 						this.heightReachedPerPlayer[playerController] = num;

@@ -84,6 +84,21 @@ public class ObjectPool<T> where T: Component
         get { return listOfItems[aIndex]; }
     }
 
+    public void DeactivateChildren()
+    {
+        foreach (T item in listOfItems)
+            item.gameObject.SetActive(false);
+    }
+
+    // The first inactive item (null when all are in use), activated when asked.
+    public T GetPooledObject(bool activate)
+    {
+        T item = listOfItems.Find(i => !i.gameObject.activeSelf);
+        if (item != null && activate)
+            item.gameObject.SetActive(true);
+        return item;
+    }
+
     public List<T> Items
     {
         get { return listOfItems; }

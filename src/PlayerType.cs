@@ -6,6 +6,11 @@ using UnityEngine;
 /// </summary>
 public class PlayerType : MonoBehaviour
 {
+	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
+	public CharacterType PlayerCharacterType { get; set; }
+	public int STATS_KILL_COUNT;
+	public AudioClip soundAppear;
+
 	public enum CharacterType
 	{
 		Knight,

@@ -1,0 +1,118 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// A menu button: its collider, seen through the camera, gives its area on screen. A touch (or a
+/// mouse press) that begins and ends inside the area raises clicked, while the button is enabled
+/// and active; so does a key in pollForKeys. A touch that also falls inside an active button of
+/// excludeButtons (a pop-up lying over this one) is left to that button.
+/// </summary>
+public class Button : MonoBehaviour
+{
+	public static Button focusedButton;
+
+	public event EventHandler clicked;
+
+	public List<Button> excludeButtons = new List<Button>();
+	public List<Button> downNeighbours = new List<Button>();
+	public List<KeyCode> pollForKeys = new List<KeyCode>();
+
+	// Scale of a selected button over its normal scale, for button navigation.
+	public float selectedScale = 1.1f;
+
+	Rect boundaries;
+	bool fixedBoundaries;
+	bool pressed;
+	int pressedFinger;
+	bool selected;
+	Vector3 normalScale;
+
+	public bool Selected
+	{
+		set
+		{
+			selected = value;
+			if (value)
+				focusedButton = this;
+		}
+	}
+
+	// Set from outside when the button's camera is not on (the pause menu); kept until
+	// ComputeRectangleBoundaries is called again.
+	public Rect ButtonPixelBoundaries
+	{
+		set
+		{
+			boundaries = value;
+			fixedBoundaries = true;
+		}
+	}
+
+	public virtual TextMesh buttonText
+	{
+		get { return GetComponentInChildren<TextMesh>(); }
+	}
+
+	protected virtual void Awake()
+	{
+		normalScale = transform.localScale;
+	}
+
+	public void ComputeRectangleBoundaries()
+	{
+		fixedBoundaries = false;
+		Camera cam = Camera.main;
+		if (cam && collider)
+			boundaries = cam.ColliderRectangleBoundaries(collider);
+	}
+
+	public void UpdateAppearanceBasedOnSelected()
+	{
+		transform.localScale = selected ? normalScale * selectedScale : normalScale;
+	}
+
+	bool Hits(Vector2 position)
+	{
+		if (!fixedBoundaries)
+			ComputeRectangleBoundaries();
+		if (!boundaries.Contains(position))
+			return false;
+		foreach (Button other in excludeButtons)
+			if (other && other.enabled && other.gameObject.activeInHierarchy && other.Hits(position))
+				return false;
+		return true;
+	}
+
+	protected virtual void Update()
+	{
+		int touches = ConditionalCompile.InputTouchCount();
+		for (int i = 0; i < touches; i++)
+		{
+			TouchGUI touch = ConditionalCompile.GetTouch(i);
+			if (touch.phase == TouchPhase.Began && Hits(touch.position))
+			{
+				pressed = true;
+				pressedFinger = touch.fingerId;
+			}
+			else if (pressed && touch.fingerId == pressedFinger && (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled))
+			{
+				pressed = false;
+				if (touch.phase == TouchPhase.Ended && Hits(touch.position))
+					OnClicked();
+			}
+		}
+		foreach (KeyCode key in pollForKeys)
+			if (Input.GetKeyDown(key))
+			{
+				OnClicked();
+				break;
+			}
+	}
+
+	protected virtual void OnClicked()
+	{
+		if (clicked != null)
+			clicked(this, EventArgs.Empty);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+public class EnemyFlying : EnemyModel
+{
+	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
+}
