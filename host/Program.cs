@@ -19,6 +19,7 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			Engine.Reset();
+			InputSettings.Apply();
 			PlayerPrefs.UseFile(Environment.GetEnvironmentVariable("GAME_PREFS_FILE") ?? "playerprefs.txt");
 			Engine.DeviceModel = Environment.GetEnvironmentVariable("GAME_DEVICE_MODEL") ?? Environment.MachineName;
 			Scenes.LanBroadcast = Environment.GetEnvironmentVariable("GAME_LAN_BROADCAST") ?? Scenes.LanBroadcast;

@@ -530,9 +530,9 @@ public class Camera2D: MonoBehaviour
 						UpdateSideLimits();
 						UpdateVerticalLimits();
 					}
-					// Zoom fraction, 0 at the start depth and 1 at max zoom-out. Example: start
-					// -10, max -30, z -20 gives 0.5.
-					ZoomInPercent = (xForm.position.z - initialZoomInZPosition) / (maxZoomOutPosition.z - initialZoomInZPosition);
+					// Zoom fraction, 0 at the start depth and 1 at max zoom-out (the larger of the
+					// two max depths, as zooming in measures). Example: start -10, max -30, z -20 gives 0.5.
+					ZoomInPercent = (xForm.position.z - initialZoomInZPosition) / (Mathf.Max(maxZoomOutZPositionForYLimits, maxZoomOutZPositionForXLimits) - initialZoomInZPosition);
 					return true;
 				}
 				return false;
@@ -590,6 +590,8 @@ public class Camera2D: MonoBehaviour
 		}
 		set{
 			zoomInPercent = value;
+			// Saved per level, where Start reads it back.
+			PrefsWriter.SetValueCSPM<float>(Prefs.ZOOM_VALUE + GamePlayController.Instance.LEVEL_ACTUALLY_LOADED, value);
 		}
 	}
 	

@@ -3,9 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
+/// <summary>
+/// The Moga pad's buttons and stick directions as MogaController.UpdateInput last read them; a
+/// value type, so InputPoller keeps the previous state by copying it.
+/// </summary>
 public struct MogaButtonState
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
 	public bool buttonA;
 	public bool buttonB;
 	public bool buttonSelect;

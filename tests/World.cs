@@ -20,6 +20,7 @@ namespace Tests
 		protected World()
 		{
 			Engine.Reset();
+			InputSettings.Apply();
 			Engine.Out = Log;
 			PlayerPrefs.UseFile(null);
 			Scenes.Register();

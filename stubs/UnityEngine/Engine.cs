@@ -70,8 +70,13 @@ namespace UnityEngine
 			Application.Reset();
 			PlayerPrefs.Reload();
 			Random.seed = 12345;
+			Screen.SetResolution(1280, 720, true);
+			ScreenDpi = 320f;
 			ResetHooks?.Invoke();
 		}
+
+		// The screen's density (Screen.dpi): a phone's by default, a test may make it a tablet's.
+		public static float ScreenDpi { set { Screen.dpiValue = value; } }
 
 		// Other parts of the stand-in (network, tweens) clear their state here.
 		public static event Action ResetHooks;
