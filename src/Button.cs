@@ -27,6 +27,9 @@ public class Button : MonoBehaviour
 	int pressedFinger;
 	bool selected;
 	Vector3 normalScale;
+	// The frame in which focus last moved or a focused button was pressed, so that one key press
+	// acts once.
+	static int navigatedFrame = -1;
 
 	public bool Selected
 	{
@@ -69,6 +72,9 @@ public class Button : MonoBehaviour
 
 	public void UpdateAppearanceBasedOnSelected()
 	{
+		// Before Awake (an inactive button) its scale is still the normal one.
+		if (normalScale == Vector3.zero)
+			normalScale = transform.localScale;
 		transform.localScale = selected ? normalScale * selectedScale : normalScale;
 	}
 
@@ -108,6 +114,30 @@ public class Button : MonoBehaviour
 				OnClicked();
 				break;
 			}
+		if (focusedButton == this && selected && ConditionalCompile.UseButtonNavigation && navigatedFrame != Time.frameCount)
+			Navigate();
+	}
+
+	// A pad or keys drive the focused button: confirm presses it, down moves the focus to the
+	// first usable button of downNeighbours.
+	void Navigate()
+	{
+		if (InputPoller.GetKeyDown(KeyCode.Return))
+		{
+			navigatedFrame = Time.frameCount;
+			OnClicked();
+		}
+		else if (InputPoller.GetKeyDown(KeyCode.DownArrow))
+			foreach (Button next in downNeighbours)
+				if (next && next.enabled && next.gameObject.activeInHierarchy)
+				{
+					navigatedFrame = Time.frameCount;
+					Selected = false;
+					UpdateAppearanceBasedOnSelected();
+					next.Selected = true;
+					next.UpdateAppearanceBasedOnSelected();
+					break;
+				}
 	}
 
 	protected virtual void OnClicked()

@@ -1,11 +1,11 @@
 using UnityEngine;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
+/// <summary>
+/// The demo's buy pop-up (screenshots of the locked levels or characters): its buttons and the
+/// price text, wired by whoever shows it.
+/// </summary>
 public class PopUpScreenshotsLevels : MonoBehaviour
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
 	public Button buttonDismissPopup;
 	public Button buttonGetFullVersion;
 	public Button buttonUnlockAllLevels;

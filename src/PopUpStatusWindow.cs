@@ -1,12 +1,31 @@
 using UnityEngine;
 using System;
-using System.Collections;
-using System.Collections.Generic;
 
+/// <summary>
+/// A status message shown while something runs (a multiplayer hand-shake), with a button that
+/// breaks the connection off.
+/// </summary>
 public class PopUpStatusWindow : MonoBehaviour
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
-	public void SetMessage(string message) { SKELETON(); }
-	public void SetActive(bool active) { SKELETON(); }
-	public void SetForceDisconnectButtonAction(EventHandler action) { SKELETON(); }
+	public TextMesh messageText;
+	public Button forceDisconnectButton;
+
+	EventHandler forceDisconnectAction;
+
+	public void SetMessage(string message)
+	{
+		messageText.SetText(message);
+	}
+
+	public void SetActive(bool active)
+	{
+		gameObject.SetActive(active);
+	}
+
+	public void SetForceDisconnectButtonAction(EventHandler action)
+	{
+		forceDisconnectButton.clicked -= forceDisconnectAction;
+		forceDisconnectAction = action;
+		forceDisconnectButton.clicked += action;
+	}
 }

@@ -1,11 +1,24 @@
 using UnityEngine;
 using System;
-using System.Collections;
-using System.Collections.Generic;
 
+/// <summary>
+/// A pop-up window that asks: its positive and negative buttons run the actions set for them.
+/// </summary>
 public class PopUpWithConfirmButtons : PopUpWindow
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
-	public void SetPostitiveButtonAction(EventHandler action) { SKELETON(); }
-	public void SetNegativeButtonAction(EventHandler action) { SKELETON(); }
+	public Button positiveButton;
+	public Button negativeButton;
+
+	EventHandler positiveAction;
+	EventHandler negativeAction;
+
+	public void SetPostitiveButtonAction(EventHandler action)
+	{
+		SetAction(positiveButton, ref positiveAction, action);
+	}
+
+	public void SetNegativeButtonAction(EventHandler action)
+	{
+		SetAction(negativeButton, ref negativeAction, action);
+	}
 }

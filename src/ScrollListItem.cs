@@ -1,12 +1,18 @@
 using UnityEngine;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
+/// <summary>
+/// An item of a UIScrollList: the list gives it its Index (its place in the list) and lights its
+/// highlight for button navigation.
+/// </summary>
 public class ScrollListItem : MonoBehaviour
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
 	public int Index { get; set; }
 	public Renderer thumbImage;
-	public void SetHighlightEnabled(bool enabled) { SKELETON(); }
+	public GameObject highlight;
+
+	public void SetHighlightEnabled(bool enabled)
+	{
+		if (highlight)
+			highlight.SetActive(enabled);
+	}
 }
