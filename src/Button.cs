@@ -52,9 +52,14 @@ public class Button : MonoBehaviour
 		}
 	}
 
+	// The label, also while the button's menu is hidden.
 	public virtual TextMesh buttonText
 	{
-		get { return GetComponentInChildren<TextMesh>(); }
+		get
+		{
+			TextMesh[] texts = GetComponentsInChildren<TextMesh>(true);
+			return texts.Length > 0 ? texts[0] : null;
+		}
 	}
 
 	protected virtual void Awake()

@@ -122,7 +122,22 @@ public static class GConst
 		required.SetText(Language.Instance.GetText("REQUIRED") + ": " + muffinCount);
 	}
 
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
-	public static void AddLanguageListeners(MainMenuView view) { SKELETON(); }
-	public static void HandleRestorePurchasesAndFullVersionButtonKorean(MainMenuView view) { SKELETON(); }
+	/// <summary>
+	/// The menu's texts that are named after a language key follow the language when it changes.
+	/// </summary>
+	public static void AddLanguageListeners(MainMenuView view)
+	{
+		view.gameObject.AddNewTextMeshesToLanguageUpdates();
+	}
+
+	/// <summary>
+	/// Only the Korean build sells the full version from the options, in place of restoring
+	/// purchases.
+	/// </summary>
+	public static void HandleRestorePurchasesAndFullVersionButtonKorean(MainMenuView view)
+	{
+		view.buttonPurchaseFullVersionKorean.gameObject.SetActive(KoreanOnlyBuild);
+		if (KoreanOnlyBuild && view.buttonRestorePurchases)
+			view.buttonRestorePurchases.gameObject.SetActive(false);
+	}
 }
