@@ -23,7 +23,8 @@ public class MultiPlayerVersus : GamePlayHandler
 	protected PlayerController RemotePlayerController { get; set; }
 	protected NetworkPlayer OtherNetworkPlayer { get; set; }
 	protected NetworkPlayerSync remoteNetworkPlayerSync;
-	public static void Disconnect() { SKELETON(); }
+	// Leaves the network game (the main menu's way out of a LAN game).
+	public static void Disconnect() { Network.Disconnect(); }
 	protected virtual void Awake() { SKELETON(); }
 	public virtual void ShowGUI() { SKELETON(); }
 	protected virtual void ShowDeathScreen() { SKELETON(); }

@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -8,8 +11,15 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The main menu as the start opens it, driven by clicks through the engine's loop.</summary>
-	public class MainMenuTests : World
+	public class MainMenuTests : World, IDisposable
 	{
+		// The announcement port stays this copy's own only while a test searches.
+		public void Dispose()
+		{
+			foreach (LanBroadcastService service in UnityEngine.Object.FindObjectsOfType(typeof(LanBroadcastService)))
+				service.StopBroadCasting();
+		}
+
 		// After the first run (which goes straight into the first level).
 		static MainMenuView Open()
 		{
@@ -263,11 +273,102 @@ namespace Tests
 				}
 			}
 			Assert.Contains("buttonTextMesh: Rival\\nMax level unlocked: Windmill", Shown());
+			Click("hostButton0");
+			Assert.Contains("Connecting to the server", Shown());
+			Engine.RunSeconds(4.5f);
+			Assert.Contains("textMeshNetworkRelatedMessages: Cannot connect to the server", Shown());
 			Click("buttonManualConnect");
 			MainMenuView.Instance.textFieldIp.Text = "300.1.2.3";
 			Click("buttonManualConnectEstablishConnection");
 			Assert.Contains("textMeshNetworkRelatedMessages: Invalid IP address", Shown());
 			NoErrors();
+		}
+	
+		// Runs frames in real time until done, for at most 15 seconds.
+		static void Until(Func<bool> done)
+		{
+			for (int i = 0; i < 750 && !done(); i++)
+			{
+				Engine.RunFrame();
+				Thread.Sleep(20);
+			}
+		}
+
+		// Another copy of the game (the start) on this machine, past its first run, fed these commands.
+		static Process Copy(string commands, StringWriter output)
+		{
+			string prefs = Path.GetTempFileName();
+			File.WriteAllText(prefs, "FIRST_TIME_RUNNING_GAME\ti\t0\nLevelUnlocked0Slot_0_Mode_0\ti\t1\n");
+			ProcessStartInfo start = new ProcessStartInfo("dotnet", "Host.dll");
+			start.WorkingDirectory = AppContext.BaseDirectory;
+			start.RedirectStandardInput = start.RedirectStandardOutput = true;
+			start.Environment["GAME_PREFS_FILE"] = prefs;
+			start.Environment["GAME_LAN_BROADCAST"] = "127.0.0.1";
+			Process copy = Process.Start(start);
+			copy.OutputDataReceived += (s, e) => { lock (output) output.WriteLine(e.Data); };
+			copy.BeginOutputReadLine();
+			copy.StandardInput.Write(commands.Replace(";", "\n"));
+			copy.StandardInput.Close();
+			return copy;
+		}
+
+		const string HostsAGame = "wait 0.5;click buttonMultiplayer;click buttonLocalVersus;click buttonCreateWifiServer;";
+
+		[Fact]
+		public void AGameThatAnotherCopyHostsIsFoundJoinedAndPlayedOnBoth()
+		{
+			Open();
+			Clicks("buttonMultiplayer", "buttonLocalVersus", "buttonJoin");
+			StringWriter output = new StringWriter();
+			using (Process host = Copy(HostsAGame + "wait 6;show;click buttonPlayLevelSelectWL;wait 1;", output))
+			{
+				try
+				{
+					Until(() => OnScreen("hostButton0"));
+					Click("hostButton0");
+					Until(() => OnScreen("buttonBackLevelSelectWL"));
+					Assert.False(OnScreen("buttonPlayLevelSelectWL"));
+					Assert.Equal(1, RemotePrefs.GetLevelStatus("LevelUnlocked0"));
+					Until(() => Application.loadedLevelName == Scenes.GamePlay);
+					Assert.Equal(2, PrefsWriter.GetValue("LevelToLoad", 0));
+					Assert.True(host.WaitForExit(10000));
+				}
+				finally
+				{
+					if (!host.HasExited)
+						host.Kill();
+				}
+			}
+			Assert.Contains("textMeshMultiplayerStatus: " + ConditionalCompile.DeviceName + "\\nConnected", output.ToString());
+		}
+
+		[Fact]
+		public void ASecondClientIsToldTheServerIsFull()
+		{
+			Open();
+			Clicks("buttonMultiplayer", "buttonLocalVersus", "buttonJoin");
+			using (Process host = Copy(HostsAGame + "wait 15;", new StringWriter()))
+			{
+				Process first = null;
+				try
+				{
+					Until(() => OnScreen("hostButton0"));
+					// The host stops announcing once the first client is in.
+					first = Process.Start(new ProcessStartInfo("dotnet", "Peer.dll 25000") { WorkingDirectory = AppContext.BaseDirectory });
+					Until(() => Shown().Contains("Searching for games"));
+					Click("buttonManualConnect");
+					MainMenuView.Instance.textFieldIp.Text = "127.0.0.1";
+					Click("buttonManualConnectEstablishConnection");
+					Until(() => Shown().Contains("The server is full"));
+					Assert.Contains("textMeshNetworkRelatedMessages: The server is full", Shown());
+				}
+				finally
+				{
+					host.Kill();
+					if (first != null)
+						first.Kill();
+				}
+			}
 		}
 	}
 }
