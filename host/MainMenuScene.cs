@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Host
 {
 	/// <summary>
-	/// The main menu scene: the language, the camera, the peer message bridge, the Moga pad, the two loading
+	/// The main menu scene: the language, the camera, the peer message bridge, the Moga pad, Near-Me, the two loading
 	/// screens and MainMenuView with its menus. Each menu's buttons and texts stand under a parent of
 	/// their own, which the view shows and hides (the main menu's under a grandparent); the rest of
 	/// the view's fields are filled blank. A button without a text gets a label with its name, or
@@ -55,6 +55,7 @@ namespace Host
 			camera.transform.position = new Vector3(0f, 0f, -10f);
 			SceneBuilder.Root("TestGCWithRPC", typeof(TestGCWithRPC));
 			SceneBuilder.Root("MogaController", typeof(MogaController));
+			SceneBuilder.Root("NearMeHandler", typeof(NearMeHandler));
 
 			GameObject root = SceneBuilder.Root("MainMenuView", typeof(MainMenuView), typeof(LanBroadcastService), typeof(NetworkView), typeof(AudioSource));
 			MainMenuView view = root.GetComponent<MainMenuView>();
@@ -103,8 +104,8 @@ namespace Host
 				SceneBuilder.Blank(typeof(DraggButton), control, layout.transform, null);
 			view.buttonPostionCamera.gameObject.SetActive(false);
 
-			view.loadingScreen = LoadingScreen("loadingScreen");
-			view.loadingScreenFriends = LoadingScreen("loadingScreenFriends");
+			view.loadingScreen = LoadingScreen("loadingScreen", false);
+			view.loadingScreenFriends = LoadingScreen("loadingScreenFriends", true);
 			Slide(view.slidingMenuMultiplayer, view.buttonMultiplayer, view.buttonMultiplayerLocal, view.buttonMultiplayerOnline);
 			Slide(view.slidingMenuGameCenter, view.buttonGameCenter, view.buttonAchievements, view.buttonLeaderboards);
 			Slide(view.slidingMenuExtras, null, view.buttonYouTube, view.buttonFacebook, view.buttonTwitter);
@@ -189,8 +190,9 @@ namespace Host
 			menu.slidingElements = Array.ConvertAll(elements, b => b.gameObject);
 		}
 
-		// Shown over the menu when a level loads (Show), and kept into the gameplay scene.
-		static LoadingScreen LoadingScreen(string name)
+		// Shown over the menu when a level loads (Show), and kept into the gameplay scene; one of the
+		// two has the friends' high scores.
+		static LoadingScreen LoadingScreen(string name, bool friends)
 		{
 			GameObject go = SceneBuilder.Root(name, typeof(LoadingScreen), typeof(Button), typeof(BoxCollider));
 			go.GetComponent<BoxCollider>().size = new Vector3(20f, 12f, 0.1f);
@@ -203,6 +205,11 @@ namespace Host
 			screen.textStatsCounts = Label(stats, "textStatsCounts", null);
 			screen.textCharacterName = Label(stats, "textCharacterName", null);
 			SceneBuilder.Fill(go);
+			if (!friends)
+			{
+				UnityEngine.Object.Destroy(screen.friendsHighScores.gameObject);
+				screen.friendsHighScores = null;
+			}
 			screen.forceDisconnectButton.gameObject.SetActive(false);
 			go.SetActive(false);
 			return screen;

@@ -90,6 +90,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheLoadingScreenShowsStatisticsAndTakesATapOnlyOnceTheLevelIsIn()
+		{
+			PrefsWriter.SetValueCSPM("LevelUnlocked2", true);
+			PrefsWriter.SetValueCSPM("CharacterUnlockedKnight", true);
+			PrefsWriter.SetValueCSPM("UserUsed_Knight", 7);
+			LoadingScreen screen = Open().loadingScreen;
+			Clicks("buttonSinglePlayer", "buttonPlayLevelSelect");
+			Assert.Contains("textStats: Killed you", Shown());
+			Assert.DoesNotContain("textTip", Shown());
+			Click("loadingScreen");
+			Assert.True(screen.gameObject.activeSelf);
+			screen.LevelWasLoaded(false);
+			Assert.Contains("textTapToStart: Tap to start", Shown());
+		}
+
+		[Fact]
 		public void PrestigePlayersPickTheirModeBeforeTheLevels()
 		{
 			PrefsWriter.SetValueCS("PrestigeMode", 1);
@@ -150,7 +166,11 @@ namespace Tests
 		public void PurchasesFailUnpaidAndCreditOnlyWhenPaid()
 		{
 			Open();
-			Clicks("buttonSinglePlayer", "buttonBuyMorePoints", "buttonBuyPoints5");
+			Clicks("buttonSinglePlayer", "level4", "buttonForceUnlockLevel", "buttonUnlockAllLevels");
+			Engine.RunFrames(2);
+			Assert.Contains("purchaseStatusMessage: Purchase failed", Shown());
+			Assert.True(GConst.DemoModeLevels);
+			Clicks("buttonPurchaseFinish", "buttonSinglePlayer", "buttonBuyMorePoints", "buttonBuyPoints5");
 			Engine.RunFrames(2);
 			Assert.Contains("purchaseStatusMessage: Purchase failed", Shown());
 			Assert.Equal(0, PrefsWriter.GetValueCS<int>("L.U.P."));
