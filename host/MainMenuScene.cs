@@ -70,9 +70,11 @@ namespace Host
 			foreach (string[] menu in Menus)
 			{
 				menus[menu[0]] = SceneBuilder.Child(root, menu[0]);
+				// The buy points menu is a field itself.
+				if (Field(menu[0]) != null)
+					Field(menu[0]).SetValue(view, menus[menu[0]]);
 				Put(view, menu, menus[menu[0]]);
 			}
-			view.groupBuyPointsMenu = menus["groupBuyPointsMenu"];
 			Put(view, HiddenAtStart, root);
 
 			view.characterSlotsPool = Pool(view.characterSlotsPool, 4, typeof(Button));
