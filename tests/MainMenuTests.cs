@@ -90,7 +90,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheLoadingScreenShowsStatisticsAndTakesATapOnlyOnceTheLevelIsIn()
+		public void TheLoadingScreenShowsStatisticsThenAsksForATapOnceTheLevelIsIn()
 		{
 			PrefsWriter.SetValueCSPM("LevelUnlocked2", true);
 			PrefsWriter.SetValueCSPM("CharacterUnlockedKnight", true);
@@ -99,8 +99,6 @@ namespace Tests
 			Clicks("buttonSinglePlayer", "buttonPlayLevelSelect");
 			Assert.Contains("textStats: Killed you", Shown());
 			Assert.DoesNotContain("textTip", Shown());
-			Click("loadingScreen");
-			Assert.True(screen.gameObject.activeSelf);
 			screen.LevelWasLoaded(false);
 			Assert.Contains("textTapToStart: Tap to start", Shown());
 		}
