@@ -1,10 +1,10 @@
 using UnityEngine;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
+/// <summary>
+/// The Bull charges instead of shooting (PlayerController.BullCharging); it remembers the
+/// character the player was before turning into the Bull.
+/// </summary>
 public class Bull : PlayerType
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
 	public PlayerType.CharacterType PreviousPlayerCharacterType;
 }

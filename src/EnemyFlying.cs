@@ -1,9 +1,14 @@
 using UnityEngine;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
+/// <summary>
+/// A flying enemy (a bat): it flies straight at the player, without gravity.
+/// </summary>
 public class EnemyFlying : EnemyModel
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
+	protected override void Move(float dt)
+	{
+		Vector3 target = GamePlayController.Instance.playerController.XForm.position;
+		ChangeDirectionLocal(target.x < transform.position.x ? -1 : 1);
+		transform.position = Vector3.MoveTowards(transform.position, target, CurrentSpeed * dt);
+	}
 }

@@ -1,10 +1,17 @@
 using UnityEngine;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
+/// <summary>
+/// An ice block; broken (for example in the pit) it bursts into its fragments and is gone.
+/// </summary>
 public class IceCube : MonoBehaviour
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
-	public void ForceBreake() { SKELETON(); }
+	public FragmentsBouncer fragments;
+
+	public void ForceBreake()
+	{
+		fragments.transform.parent = transform.parent;
+		fragments.gameObject.SetActive(true);
+		fragments.ExplodeFragments(Vector3.zero);
+		gameObject.SetActive(false);
+	}
 }

@@ -1,10 +1,10 @@
 using UnityEngine;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
+/// <summary>
+/// An item that knows its place in its ObjectPool (set when the pool is made), so that the
+/// other player of a network game can be told which item to use.
+/// </summary>
 public class IndexedPoolItem : MonoBehaviour
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
 	public int PoolIndex { get; set; }
 }

@@ -1,9 +1,19 @@
 using UnityEngine;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
+/// <summary>
+/// The lava pit's boss: weapons wear it down (OnHit); at no health left it is gone, for an
+/// achievement.
+/// </summary>
 public class LavaBoss : MonoBehaviour
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
+	public float health = 1000f;
+
+	void OnHit(WeaponTable.AttackInfo info)
+	{
+		health -= info.damage;
+		if (health > 0f)
+			return;
+		gameObject.SetActive(false);
+		AchievementManager.AchLavabossDead();
+	}
 }

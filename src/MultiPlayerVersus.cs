@@ -34,7 +34,7 @@ public class MultiPlayerVersus : GamePlayHandler
 	public virtual bool IsPlayerInSuddenDeathZone() { SKELETON(); return default(bool); }
 	public virtual void OnPlayerHasAwaken(PlayerController aPlayerController) { SKELETON(); }
 	public virtual void SpawnMuffinRPC(int muffinType, int muffinIndex, float x, float y, float z, int spawnPointIndex) { SKELETON(); }
-	public virtual void OnPlayerTouchedMuffin(PlayerController aPC, MuffinScript aMuffin) { SKELETON(); }
+	public override void OnPlayerTouchedMuffin(PlayerController aPC, MuffinScript aMuffin) { SKELETON(); }
 	protected virtual void AttachMuffinRadarDots() { SKELETON(); }
 	protected virtual void RestoreTextMultiplayerText() { SKELETON(); }
 	protected virtual void GoSolo(string aMessage) { SKELETON(); }

@@ -6,8 +6,10 @@ using UnityEngine;
 /// </summary>
 public class PlayerType : MonoBehaviour
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
-	public CharacterType PlayerCharacterType { get; set; }
+	public CharacterType PlayerCharacterType;
+	/// <summary>
+	/// Enemies this character killed in the current run.
+	/// </summary>
 	public int STATS_KILL_COUNT;
 	public AudioClip soundAppear;
 

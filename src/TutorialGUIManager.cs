@@ -1,11 +1,28 @@
 using UnityEngine;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
+/// <summary>
+/// The first level's tutorial hints, shown one at a time.
+/// </summary>
 public class TutorialGUIManager : MonoBehaviour
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
-	public void DeactivateAndDestroy() { SKELETON(); }
-	public void ForceHideTutorial() { SKELETON(); }
+	public GameObject[] messages;
+
+	public void ShowMessage(int index)
+	{
+		ForceHideTutorial();
+		if (index < messages.Length)
+			messages[index].SetActive(true);
+	}
+
+	public void ForceHideTutorial()
+	{
+		foreach (GameObject message in messages)
+			message.SetActive(false);
+	}
+
+	public void DeactivateAndDestroy()
+	{
+		gameObject.SetActive(false);
+		Destroy(gameObject);
+	}
 }
