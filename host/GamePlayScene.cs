@@ -89,12 +89,28 @@ namespace Host
 		static PauseMenuController BuildPauseMenu()
 		{
 			GameObject go = SceneBuilder.Root("PauseMenuController", typeof(PauseMenuController), typeof(AudioSource));
-			SceneBuilder.Fill(go, Sizes("nextUnlockText", 2, "nextUnlockThumb", 2, "thumbsPerks", 6));
 			PauseMenuController menu = go.GetComponent<PauseMenuController>();
+			// A card per character, in the characters' order (the pool sorts them by name).
+			GameObject cards = SceneBuilder.Child(go, "buttonsCharactersPool");
+			for (int i = 0; i < GConst.CHARACTER_NAMES.Length; i++)
+			{
+				GameObject card = SceneBuilder.Child(cards, "Card" + i.ToString("00"), typeof(CharacterCard));
+				CharacterCard c = card.GetComponent<CharacterCard>();
+				c.playerType = (PlayerType.CharacterType)i;
+				c.muffinsRequiredToUnlock = i * 20;
+				GameObject zoomedIn = SceneBuilder.Child(card, "ZoomedIn");
+				c.textLevelZoomedIn = Text(SceneBuilder.Child(zoomedIn, "Level"), "textLevelZoomedIn");
+				zoomedIn.SetActive(false);
+			}
+			menu.buttonsCharactersPool = cards.transform;
+			SceneBuilder.Fill(go, Sizes("nextUnlockText", 2, "nextUnlockThumb", 2, "thumbsPerks", 6));
 			// The menus that show and hide as a group: each button's parent is its group.
 			foreach (string field in new[] { "buttonResumeGame", "buttonQuitYes", "buttonOptionsBack", "buttonHelpBack", "buttonBackButtonPositions", "buttonBackFromLvlUpCharacters", "buttonBackMoga", "buttonBackMogaPro", "buttonBluetoothHelpBack", "pauseNextCharacterUnlockMuffinCount", "pauseNextLevelUnlockMuffinCount" })
 				Group((Component)typeof(PauseMenuController).GetField(field).GetValue(menu), field + "Group");
 			Group(menu.pauseNextLevelUnlockMuffinCount.transform.parent, "pauseNextLevelUnlockGroup");
+			foreach (Button button in go.GetComponentsInChildren<Button>(true))
+				if (!button.buttonText)
+					Text(button.gameObject, "text");
 			menu.groupAfterDeathMenu.SetActive(false);
 			menu.groupBuyPointsMenu.SetActive(false);
 			return menu;

@@ -16,7 +16,7 @@ public class FragmentsBouncer : MonoBehaviour {
     /// </summary>
     public void ExplodeFragments(Vector3 additionalForce) {
 
-        for (int i = 0; i < xForm.childCount; ++i)
+        for (int i = xForm.childCount - 1; i >= 0; --i)
         {
             ObjectBounceDrop tempBounceObj = xForm.GetChild(i).GetComponent<ObjectBounceDrop>();
 
