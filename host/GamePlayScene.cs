@@ -104,10 +104,24 @@ namespace Host
 			}
 			menu.buttonsCharactersPool = cards.transform;
 			SceneBuilder.Fill(go, Sizes("nextUnlockText", 2, "nextUnlockThumb", 2, "thumbsPerks", 6));
-			// The menus that show and hide as a group: each button's parent is its group.
-			foreach (string field in new[] { "buttonResumeGame", "buttonQuitYes", "buttonOptionsBack", "buttonHelpBack", "buttonBackButtonPositions", "buttonBackFromLvlUpCharacters", "buttonBackMoga", "buttonBackMogaPro", "buttonBluetoothHelpBack", "pauseNextCharacterUnlockMuffinCount", "pauseNextLevelUnlockMuffinCount" })
-				Group((Component)typeof(PauseMenuController).GetField(field).GetValue(menu), field + "Group");
-			Group(menu.pauseNextLevelUnlockMuffinCount.transform.parent, "pauseNextLevelUnlockGroup");
+			// The menus that show and hide as a group (a button's parent is its menu), hidden; the
+			// options stay on, as the menu reads its toggles' texts when it wakes (the pause camera,
+			// off until the game pauses, is what hides the menu).
+			Group(menu, go, "PauseGroup", "buttonResumeGame", "buttonQuitToMenu", "buttonOptions", "buttonHelp", "buttonMoreGames", "badgePlayHaven");
+			Group(menu, go, "OptionsGroup", "buttonOptionsBack", "buttonSoundToggle", "buttonMusicToggle", "buttonVoiceFXToggle", "buttonBluetoothToggle", "buttonBluetoothHelp", "buttonSetGameplayButtonPositions").SetActive(true);
+			Group(menu, go, "QuitGroup", "buttonQuitYes", "buttonQuitNo");
+			Group(menu, go, "HelpGroup", "buttonHelpBack");
+			Group(menu, go, "ButtonPositionsGroup", "buttonBackButtonPositions", "buttonResetButtonPositions", "draggButtonsParent");
+			Group(menu, go, "CharactersGroup", "buttonBackFromLvlUpCharacters", "buttonBuyPoints", "buttonsCharactersPool", "pointsText");
+			Group(menu, go, "MogaGroup", "buttonBackMoga");
+			Group(menu, go, "MogaProGroup", "buttonBackMogaPro");
+			Group(menu, go, "BluetoothHelpGroup", "buttonBluetoothHelpBack");
+			Group(menu, go, "NextCharacterGroup", "pauseNextCharacterUnlockMuffinCount");
+			Group(menu, Group(menu, go, "NextLevelGroup"), "NextLevelCount", "pauseNextLevelUnlockMuffinCount").SetActive(true);
+			menu.nextUnlockText[0].transform.parent = Group(menu, menu.groupAfterDeathMenu, "NextUnlockSmall").transform;
+			menu.nextUnlockText[1].transform.parent = Group(menu, menu.groupAfterDeathMenu, "NextUnlockLarge").transform;
+			foreach (string field in new[] { "buttonRestart", "buttonLevelSelect", "buttonLevelUpCharacters", "notificationBadge", "playerLevelText", "textBelowXPBar", "multiplierText", "XpProgressBar", "XpProgressBarFrame", "perkScrollList1", "perkScrollList2", "currentScore" })
+				Move(menu, field, menu.groupAfterDeathMenu);
 			foreach (Button button in go.GetComponentsInChildren<Button>(true))
 				if (!button.buttonText)
 					Text(button.gameObject, "text");
@@ -327,11 +341,20 @@ namespace Host
 			return SceneBuilder.Child(parent, name, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
 		}
 
-		// Puts the component's object into a new group under its parent.
-		static void Group(Component c, string name)
+		// A new group under the parent holding the owner's objects named by the fields; hidden.
+		static GameObject Group(object owner, GameObject parent, string name, params string[] fields)
 		{
-			GameObject group = SceneBuilder.Child(c.transform.parent.gameObject, name);
-			c.transform.parent = group.transform;
+			GameObject group = SceneBuilder.Child(parent, name);
+			foreach (string field in fields)
+				Move(owner, field, group);
+			group.SetActive(false);
+			return group;
+		}
+
+		static void Move(object owner, string field, GameObject parent)
+		{
+			object value = owner.GetType().GetField(field).GetValue(owner);
+			(value is GameObject ? ((GameObject)value).transform : ((Component)value).transform).parent = parent.transform;
 		}
 	}
 }

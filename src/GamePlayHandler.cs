@@ -54,6 +54,7 @@ public class GamePlayHandler : MonoBehaviour
 		PlayerController pc = gc.playerController;
 		foreach (PlayerType pt in pc.characters)
 			pt.STATS_KILL_COUNT = 0;
+		pc.ChangeWeaponRPC(0);
 		InitializePerks();
 		gc.inputController.PlayerControllerRef = pc;
 		pc.ShowAndSpawn();

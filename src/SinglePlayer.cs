@@ -49,11 +49,30 @@ public class SinglePlayer : GamePlayHandler
 	public override void OnPlayerTouchedMuffin(PlayerController aPC, MuffinScript aMuffin)
 	{
 		base.OnPlayerTouchedMuffin(aPC, aMuffin);
+		ChangeCharacter(aPC);
 		if (!highScorePassed && prefsKeeper.LevelHighScore > 0 && MuffinsGathered > prefsKeeper.LevelHighScore)
 		{
 			highScorePassed = true;
 			levelSetUp.doubleRainbow.Animate();
 		}
+	}
+
+	/// <summary>
+	/// Each muffin turns the hero into another of the unlocked characters (the Knight always is).
+	/// </summary>
+	void ChangeCharacter(PlayerController pc)
+	{
+		List<int> unlocked = new List<int>();
+		for (int i = 0; i < pc.characters.Length; i++)
+			if (pc.characters[i] != pc.CurrentPlayerType && (i == 0 || PrefsWriter.GetValueCSPM<bool>(Prefs.CHARACTER_UNLOCKED + GConst.CHARACTER_NAMES[i], false)))
+				unlocked.Add(i);
+		if (unlocked.Count == 0)
+			return;
+		PlayerType next = pc.characters[unlocked[UnityEngine.Random.Range(0, unlocked.Count)]];
+		if (next is Bull)
+			((Bull)next).PreviousPlayerCharacterType = pc.CurrentPlayerType.PlayerCharacterType;
+		pc.ChangeWeaponRPC(Array.IndexOf(pc.characters, next));
+		AchievementManager.PlayerUsedLoadingTipsUpdate(next);
 	}
 
 	public override void OnPlayerDied(PlayerController aPC)
