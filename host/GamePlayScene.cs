@@ -161,7 +161,7 @@ namespace Host
 		// The loading screen is itself the button to tap; its texts sit in the groups it shows.
 		static void BuildLoadingScreen()
 		{
-			GameObject go = SceneBuilder.Root("LoadingScreen", typeof(Button), typeof(LoadingScreen));
+			GameObject go = SceneBuilder.Root("loadingScreen", typeof(Button), typeof(LoadingScreen));
 			go.transform.position = new Vector3(0f, 0f, -1f);
 			go.AddComponent<BoxCollider>().size = new Vector3(20f, 12f, 0.1f);
 			LoadingScreen screen = go.GetComponent<LoadingScreen>();
