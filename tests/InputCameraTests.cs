@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -7,50 +6,25 @@ namespace Tests
 {
 	public class InputCameraTests : World
 	{
+		GamePlayController gc;
 		Camera2D camera;
 		PlayerController player;
 		InputController input;
 
-		// A level's camera rig (at z -10 over the player), the player, the game controller, the
-		// input controller with its three layouts and the Moga pad; the level's limits: x from -20
-		// to 20, y from -5 to 15.
-		void Level(int level)
+		// A level from the start's builders, its run started (as a tap on the loading screen does).
+		void Play(int level)
 		{
-			SceneBuilder.Build(() =>
-			{
-				GameObject rig = SceneBuilder.Root("Camera2D", typeof(Camera2D));
-				SceneBuilder.Child(rig, "Main Camera", typeof(Camera)).tag = "MainCamera";
-				rig.transform.position = new Vector3(0f, 2f, -10f);
-				camera = rig.GetComponent<Camera2D>();
-				camera.springiness = 1f;
-				camera.followHang = 1f;
-				camera.zoomOutPoint = Point(0f, 5f, -25f);
-				player = SceneBuilder.Root("Player", typeof(PlayerController)).GetComponent<PlayerController>();
-				player.transform.position = new Vector3(0f, 2f, 0f);
-				player.Alive = true;
-				GamePlayController gc = SceneBuilder.Root("GamePlayController", typeof(GamePlayController)).GetComponent<GamePlayController>();
-				gc.LEVEL_ACTUALLY_LOADED = level;
-				gc.playerController = player;
-				gc.currCamera = camera;
-				GamePlayController.Instance = gc;
-				GameObject ic = SceneBuilder.Root("InputController", typeof(InputController));
-				SceneBuilder.Fill(ic, new Dictionary<string, int> { { "mainGUILayouts", 3 } });
-				input = ic.GetComponent<InputController>();
-				SceneBuilder.Root("MogaController", typeof(MogaController));
-			});
-			input.InitUI();
-			input.PlayerControllerRef = player;
-			camera.CameraLimitLeftPoint = Point(-20f, 0f, 0f);
-			camera.CameraLimitDownPoint = Point(0f, -5f, 0f);
-			camera.CameraLimitUpPoint = Point(0f, 15f, 0f);
-			camera.RecalculateLimits();
-		}
-
-		static Transform Point(float x, float y, float z)
-		{
-			Transform t = new GameObject("point").transform;
-			t.position = new Vector3(x, y, z);
-			return t;
+			PrefsWriter.SetValue<int>("LevelToLoad", level);
+			Engine.LoadLevelNow(Scenes.GamePlay, false);
+			Engine.RunFrame();
+			gc = GamePlayController.Instance;
+			gc.LoadingScreenObject.LevelWasLoaded(true);
+			// No enemies: they would end the run.
+			Instantiator.Instance.StopCoroutine("SpawnEnemies");
+			Seconds(1.2f);
+			camera = gc.currCamera;
+			player = gc.playerController;
+			input = gc.inputController;
 		}
 
 		static void Frame(KeyCode key)
@@ -63,7 +37,7 @@ namespace Tests
 		[Fact]
 		public void KeysMoveJumpAndShootThePlayer()
 		{
-			Level(2);
+			Play(2);
 			Input.SetKey(KeyCode.RightArrow, true);
 			Input.SetKey(KeyCode.Space, true);
 			Input.SetKey(KeyCode.X, true);
@@ -84,7 +58,7 @@ namespace Tests
 		[Fact]
 		public void ATouchOnAButtonsSavedAreaPressesIt()
 		{
-			Level(2);
+			Play(2);
 			PrefsWriter.SetValue<float>("Zoom_X", 0.25f);
 			PrefsWriter.SetValue<float>("Zoom_Y", 0.5f);
 			GamePlayButton button = null;
@@ -98,7 +72,8 @@ namespace Tests
 			Engine.RunFrame();
 			Assert.Equal(1, began);
 
-			// The left arrow of the layout moves the player left while a finger is on it.
+			// The layout's left arrow moves the player left while a finger is on it.
+			input.InitUIControlsBounds();
 			Vector3 left = Camera.main.WorldToScreenPoint(input.buttonLeft.position);
 			Input.SetTouches(new Touch(1, left, Vector2.zero, TouchPhase.Stationary));
 			Engine.RunFrame();
@@ -112,7 +87,7 @@ namespace Tests
 		[Fact]
 		public void TheLayoutIsThePhonesTheTabletsOrThePlayersOwn()
 		{
-			Level(2);
+			Play(2);
 			Assert.Equal(input.mainGUILayouts[0].ArrowLeftLocalPosition, input.buttonLeft.localPosition);
 			Engine.ScreenDpi = 200f;
 			input.InitUI();
@@ -121,53 +96,61 @@ namespace Tests
 			input.InitUI();
 			Assert.Equal(input.mainGUILayouts[2].ArrowLeftLocalPosition, input.buttonLeft.localPosition);
 			Assert.NotEqual(input.mainGUILayouts[1].ArrowLeftLocalPosition, input.buttonLeft.localPosition);
+			Assert.NotEqual(input.mainGUILayouts[0].ArrowLeftLocalPosition, input.buttonLeft.localPosition);
 		}
 
 		[Fact]
 		public void TheCameraFollowsOutsideItsDeadZoneWithinTheLevelsLimits()
 		{
-			Level(2);
-			player.transform.position = new Vector3(0.5f, 2f, 0f);
-			Engine.RunFrame();
-			Assert.Equal(new Vector3(0f, 2f, -10f), camera.transform.position);
-			player.transform.position = new Vector3(3f, 2f, 0f);
-			Engine.RunFrame();
-			Assert.Equal(new Vector3(3f, 2f, -10f), camera.transform.position);
-			// Far right: the level's right edge (x 20) stops at the view's right edge.
-			player.transform.position = new Vector3(50f, 2f, 0f);
-			Engine.RunFrame();
+			Play(2);
+			Vector3 rest = camera.transform.position;
+			player.SetPosition(player.transform.position + new Vector3(camera.followHang / 2f, 0f, 0f));
+			Seconds(1f);
+			Assert.Equal(rest, camera.transform.position);
+			player.SetPosition(new Vector3(5f, player.transform.position.y, 0f));
+			Seconds(1f);
+			Assert.InRange(camera.transform.position.x, 5f - camera.followHang, 5f);
+			// Near the level's right end (x 20) the view's right edge stops at it (within the dead zone).
+			player.SetPosition(new Vector3(19.5f, player.transform.position.y, 0f));
+			Seconds(2f);
 			Camera view = camera.GetComponentInChildren<Camera>();
-			Assert.Equal(1f, view.WorldToViewportPoint(new Vector3(20f, 2f, 0f)).x, 3);
+			Assert.InRange(view.WorldToViewportPoint(new Vector3(20f, 0f, 0f)).x, 1f, 1.05f);
 			NoErrors();
 		}
 
 		[Fact]
 		public void ZoomKeysStepTheFractionOfTheMaxDepthSavedPerLevel()
 		{
-			Level(3);
-			// The larger max depth is the vertical one: half the level's height over tan(fov / 2).
-			float maxDepth = -10f / Mathf.Tan(30f * Mathf.Deg2Rad);
+			Play(3);
+			// The run starts at the default zoom, half way to the max depth.
+			float start = camera.MaxZoomInZPosition, half = camera.transform.position.z;
+			Assert.Equal(0.5f, camera.ZoomInPercent);
 			Frame(KeyCode.C);
-			Assert.Equal(-10.3f, camera.transform.position.z, 3);
-			Assert.Equal(-0.3f / (maxDepth + 10f), camera.ZoomInPercent, 3);
+			float z = camera.transform.position.z;
+			Assert.Equal(half - 0.3f, z, 3);
+			Assert.Equal(0.5f * (z - start) / (half - start), camera.ZoomInPercent, 3);
 			Assert.Equal(camera.ZoomInPercent, PrefsWriter.GetValueCSPM<float>("ZoomValue_3", -1f));
+			// The level restarted keeps that zoom.
+			Play(3);
+			Assert.Equal(z, camera.transform.position.z, 3);
 			Frame(KeyCode.V);
-			Assert.Equal(0f, camera.ZoomInPercent, 3);
+			Assert.Equal(half, camera.transform.position.z, 3);
+			Assert.Equal(0.5f, camera.ZoomInPercent, 3);
 			NoErrors();
 		}
 
 		[Fact]
 		public void PauseZoomsOutAndResumeZoomsBack()
 		{
-			PrefsWriter.SetValueCSPM<float>("ZoomValue_3", 0.4f);
-			Level(3);
-			camera.EnterPauseMenu(true);
+			Play(3);
+			float playing = camera.transform.position.z;
+			Frame(KeyCode.Escape);
 			Seconds(1.2f);
-			Assert.Equal(-25f, camera.transform.position.z, 1);
-			camera.ExitPauseMenu(true);
+			Assert.InRange(Vector3.Distance(camera.zoomOutPoint.position, camera.transform.position), 0f, 0.05f);
+			Assert.Equal(0f, Time.timeScale);
+			gc.ResumeGameFromPause();
 			Seconds(1.2f);
-			// Back at the saved zoom: 0.4 of the way to the max depth.
-			Assert.Equal(Mathf.Lerp(-10f, -10f / Mathf.Tan(30f * Mathf.Deg2Rad), 0.4f), camera.transform.position.z, 1);
+			Assert.Equal(playing, camera.transform.position.z, 1);
 			NoErrors();
 		}
 	}
