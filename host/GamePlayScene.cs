@@ -34,6 +34,9 @@ namespace Host
 				BuildLoadingScreen();
 			SceneBuilder.Fill(root, Sizes("levelThumbsMaterials", 8, "muffinIconMaterials", 9, "playerLivesUI", 2));
 			gc.inGameMuffinCount.text = "0";
+			// The muffin icons show the level's muffin (co-op sets their material).
+			gc.inGameMuffinIcon.AddComponent<MeshRenderer>();
+			gc.highscoreMuffinIcon.AddComponent<MeshRenderer>();
 			gc.textMultiplayerNotifications.gameObject.SetActive(false);
 			gc.suppedDeathIcon.gameObject.SetActive(false);
 		}
@@ -119,6 +122,8 @@ namespace Host
 			Group(menu, go, "BluetoothHelpGroup", "buttonBluetoothHelpBack");
 			Group(menu, go, "NextCharacterGroup", "pauseNextCharacterUnlockMuffinCount");
 			Group(menu, Group(menu, go, "NextLevelGroup"), "NextLevelCount", "pauseNextLevelUnlockMuffinCount").SetActive(true);
+			// The two players' scores (multiplayer), a group of their own in the death menu.
+			Group(menu, menu.groupAfterDeathMenu, "PlayerScores", "scorePlayerRed", "scorePlayerBlue").SetActive(true);
 			menu.nextUnlockText[0].transform.parent = Group(menu, menu.groupAfterDeathMenu, "NextUnlockSmall").transform;
 			menu.nextUnlockText[1].transform.parent = Group(menu, menu.groupAfterDeathMenu, "NextUnlockLarge").transform;
 			foreach (string field in new[] { "buttonRestart", "buttonLevelSelect", "buttonLevelUpCharacters", "notificationBadge", "playerLevelText", "textBelowXPBar", "multiplierText", "XpProgressBar", "XpProgressBarFrame", "perkScrollList1", "perkScrollList2", "currentScore" })
@@ -197,12 +202,14 @@ namespace Host
 
 			GameObject players = SceneBuilder.Child(root, "playerSpawnPointsPool");
 			GameObject playerSpawn = Point(players, "PlayerSpawnPoint0", Vector3.zero);
+			// The second player's, for the multiplayer modes: on the same ground.
+			Point(players, "PlayerSpawnPoint1", new Vector3(1.5f, 0f, 0f));
 			if (!beanstalk)
 				Ground(playerSpawn, 40f);
 			ls.playerSpawnPointsPool = players.transform;
 
 			GameObject muffins = SceneBuilder.Child(root, "muffinSpawnPointsPool");
-			float[] xs = beanstalk ? new[] { 3f } : new[] { -6f, -3f, 3f, 6f };
+			float[] xs = beanstalk ? new[] { -3f, 3f } : new[] { -6f, -3f, 3f, 6f };
 			MuffinSpawnPoint[] points = new MuffinSpawnPoint[xs.Length];
 			for (int i = 0; i < xs.Length; i++)
 				points[i] = Point(muffins, "MuffinSpawnPoint" + i, new Vector3(xs[i], 1f, 0f), typeof(MuffinSpawnPoint)).GetComponent<MuffinSpawnPoint>();
@@ -214,15 +221,15 @@ namespace Host
 			Point(enemySpawns, "EnemySpawnPoint0", new Vector3(-7f, 3f, 0f));
 			Point(enemySpawns, "EnemySpawnPoint1", new Vector3(7f, 3f, 0f));
 			ls.enemySpawnPositionsPool = enemySpawns.transform;
-			ls.smallEnemiesPool = Pool(root, "smallEnemiesPool", "SmallEnemy", 4, EnemyLayer, 0.8f, typeof(EnemyModel));
-			ls.bigEnemiesPool = Pool(root, "bigEnemiesPool", "BigEnemy", 2, EnemyLayer, 1.2f, typeof(EnemyModel));
+			ls.smallEnemiesPool = Pool(root, "smallEnemiesPool", "SmallEnemy", 4, EnemyLayer, 0.8f, typeof(EnemyModel), typeof(NetworkEnemySync), typeof(NetworkEnemySyncGC));
+			ls.bigEnemiesPool = Pool(root, "bigEnemiesPool", "BigEnemy", 2, EnemyLayer, 1.2f, typeof(EnemyModel), typeof(NetworkEnemySync), typeof(NetworkEnemySyncGC));
 			foreach (EnemyModel big in ls.bigEnemiesPool.GetComponentsInChildren<EnemyModel>(true))
 			{
 				big.enemyType = EnemyModel.BIG;
 				big.health = 150f;
 				big.speed = 1.5f;
 			}
-			ls.flyingEnemiesPool = Pool(root, "flyingEnemiesPool", "Bat", 6, EnemyLayer, 0.6f, typeof(EnemyFlying));
+			ls.flyingEnemiesPool = Pool(root, "flyingEnemiesPool", "Bat", 6, EnemyLayer, 0.6f, typeof(EnemyFlying), typeof(NetworkEnemySync), typeof(NetworkEnemySyncGC));
 			foreach (EnemyModel bat in ls.flyingEnemiesPool.GetComponentsInChildren<EnemyModel>(true))
 				bat.enemyType = EnemyModel.FLYING;
 
@@ -233,7 +240,7 @@ namespace Host
 			ls.doubleRainbow = SceneBuilder.Child(root, "doubleRainbow", typeof(DoubleRainbow)).GetComponent<DoubleRainbow>();
 
 			if (beanstalk)
-				ls.moduleController = BuildSections(root, ls, pit.transform, points[0], playerSpawn.transform, enemySpawns.transform.GetChild(0));
+				ls.moduleController = BuildSections(root, ls, pit.transform, points, playerSpawn.transform, enemySpawns.transform.GetChild(0));
 			else
 			{
 				ls.cameraLimitLeft = Point(root, "cameraLimitLeft", new Vector3(-20f, 0f, 0f)).transform;
@@ -254,7 +261,7 @@ namespace Host
 
 		// The beanstalk's three sections, stacked as the player climbs; each one's collider is its
 		// platform. The level's spawn points move with them.
-		static LevelModuleController BuildSections(GameObject root, LevelSetUp ls, Transform pit, MuffinSpawnPoint muffinPoint, Transform playerPoint, Transform enemyPoint)
+		static LevelModuleController BuildSections(GameObject root, LevelSetUp ls, Transform pit, MuffinSpawnPoint[] muffinPoints, Transform playerPoint, Transform enemyPoint)
 		{
 			GameObject go = SceneBuilder.Child(root, "LevelModuleController", typeof(LevelModuleController));
 			LevelModuleController sections = go.GetComponent<LevelModuleController>();
@@ -266,7 +273,7 @@ namespace Host
 				Ground(m, 10f);
 				LevelModule module = m.GetComponent<LevelModule>();
 				module.height = 0.5f;
-				module.muffinSpawnPoints = new[] { Point(m, "MuffinSpawnPoint", muffinPoint.transform.position, typeof(MuffinSpawnPoint)).GetComponent<MuffinSpawnPoint>() };
+				module.muffinSpawnPoints = Array.ConvertAll(muffinPoints, p => Point(m, "MuffinSpawnPoint", p.transform.position, typeof(MuffinSpawnPoint)).GetComponent<MuffinSpawnPoint>());
 				module.playerSpawnPoints = new[] { Point(m, "PlayerSpawnPoint", Vector3.zero).transform };
 				module.enemySpawnPoint = Point(m, "EnemySpawnPoint", new Vector3(-4f, 2f, 0f)).transform;
 				module.CameraLeftLimit = Point(m, "CameraLeftLimit", new Vector3(-6f, 0f, 0f)).transform;
@@ -276,7 +283,7 @@ namespace Host
 			}
 			sections.propGroups = new List<GameObject> { SceneBuilder.Child(go, "Props") };
 			sections.changePropsAtHeights = 20f;
-			sections.muffinSpawnPoints = new[] { muffinPoint };
+			sections.muffinSpawnPoints = muffinPoints;
 			sections.playerSpawnPoints = new[] { playerPoint };
 			sections.enemySpawnPoint = enemyPoint;
 			sections.fallOffTrigger = pit;

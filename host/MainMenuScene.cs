@@ -40,8 +40,10 @@ namespace Host
 			// Shown by the view one by one, or by their own code.
 			new[] { "prefabs", "popupBuyAllLevelsPrefab", "popupBuyAllLevelsOuyaPrefab", "popupBuyAllLevelsAmazonPrefab", "popupBuyFullGameWindowsPrefab", "mouseCursorPrefab", "koreanRatingSignPrefab", "logoMuffinKnightChinesePrefab", "assetLoader" },
 		};
-		static readonly string[] MainButtons = { "buttonSinglePlayer", "buttonMultiplayer", "buttonOptions", "buttonOptionsLowerRight", "buttonQuit", "buttonGetFullGame", "buttonMoreGames", "notificationBadgePlayHaven", "notificationTextPlayHaven", "buttonMultiplayerLocal", "buttonMultiplayerOnline", "buttonGameCenter", "buttonAchievements", "buttonLeaderboards", "buttonYouTube", "buttonFacebook", "buttonTwitter", "buttonNearMe", "buttonMoreGamesChinaMobile", "buttonTheApps", "buttonOptionsTopLeft", "slidingMenuMultiplayer", "slidingMenuGameCenter", "slidingMenuExtras" };
-		static readonly string[] HiddenAtStart = { "popUpWindow", "popupStatusMessage", "popupSignIntoFacebook", "popupQuit", "popupWithDescriptionAndConfirmButtons", "UnauthorizedUserMsg", "textAwesomeGames", "textServerIP", "iCloudSyncIcon" };
+		static readonly string[] MainButtons = { "buttonSinglePlayer", "buttonMultiplayer", "buttonOptions", "buttonOptionsLowerRight", "buttonQuit", "buttonGetFullGame", "buttonMoreGames", "notificationBadgePlayHaven", "notificationTextPlayHaven", "buttonGameCenter", "buttonAchievements", "buttonLeaderboards", "buttonYouTube", "buttonFacebook", "buttonTwitter", "buttonNearMe", "buttonMoreGamesChinaMobile", "buttonTheApps", "buttonOptionsTopLeft", "slidingMenuMultiplayer", "slidingMenuGameCenter", "slidingMenuExtras" };
+		// The multiplayer button's sliding buttons lie over the menus, so that they are there once the
+		// button has opened the local modes.
+		static readonly string[] HiddenAtStart = { "buttonMultiplayerLocal", "buttonMultiplayerOnline", "popUpWindow", "popupStatusMessage", "popupSignIntoFacebook", "popupQuit", "popupWithDescriptionAndConfirmButtons", "UnauthorizedUserMsg", "textAwesomeGames", "textServerIP", "iCloudSyncIcon" };
 		static readonly string[] Toggles = { "buttonSoundToggle", "SOUND", "buttonMusicToggle", "MUSIC", "buttonVfxToggle", "VOICEFX", "buttonJoystickUpToggle", null, "buttonJoystickUpToggleMac", null, "buttonBluetoothToggle", "BLUETOOTH" };
 		// The gameplay controls that the button layout editor moves (CustomGUILayout reads them).
 		static readonly string[] Controls = { "arrowLeft", "arrowRight", "attackButton", "jumpButton", "perkButton", "pauseButton", "rageMeter" };

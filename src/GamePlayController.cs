@@ -73,7 +73,8 @@ public class GamePlayController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The handler for the play mode: co-op is played on the beanstalk only.
+	/// The handler for the play mode: the beanstalk has its own; elsewhere a LAN or online mode
+	/// plays its family's base.
 	/// </summary>
 	static Type HandlerType(PlayMode mode, bool beanstalk)
 	{
@@ -84,9 +85,9 @@ public class GamePlayController : MonoBehaviour
 			case PlayMode.MultiplayerVSOnline:
 				return beanstalk ? typeof(MultiPlayerGCBeanstalk) : typeof(MultiPlayerGC);
 			case PlayMode.MultiplayerCOOPLocal:
-				return typeof(MultiPlayerCOOPLocalBeanstalk);
+				return beanstalk ? typeof(MultiPlayerCOOPLocalBeanstalk) : typeof(MultiPlayerVersus);
 			case PlayMode.MultiplayerCOOPOnline:
-				return typeof(MultiPlayerCOOPGCBeanstalk);
+				return beanstalk ? typeof(MultiPlayerCOOPGCBeanstalk) : typeof(MultiPlayerGC);
 			default:
 				return beanstalk ? typeof(SinglePlayerBeanstalk) : typeof(SinglePlayer);
 		}

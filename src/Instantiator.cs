@@ -115,13 +115,15 @@ public class Instantiator : MonoBehaviour
 		SpawnMuffin(0, muffin.PoolIndex, p.x, p.y, p.z, muffinSpawnPositions.Items.IndexOf(point));
 	}
 
+	// The player's muffin that is out, else one of the player's (a gathered one is gone).
 	public MuffinScript GetMuffinForPlayerController(PlayerController pc)
 	{
+		MuffinScript owned = null;
 		foreach (ObjectPool<MuffinScript> pool in muffinPools)
 			foreach (MuffinScript muffin in pool.Items)
-				if (muffin.Owner == pc && muffin.gameObject.activeSelf)
-					return muffin;
-		return null;
+				if (muffin.Owner == pc && (muffin.gameObject.activeSelf || !owned))
+					owned = muffin;
+		return owned;
 	}
 
 	public int GetMuffinTypeForPlayerController(PlayerController pc)

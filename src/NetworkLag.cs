@@ -1,10 +1,26 @@
 using UnityEngine;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
+/// <summary>
+/// How long a message takes to reach the other copy: half the time the last answered message
+/// took to be answered.
+/// </summary>
 public class NetworkLag
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
-	public float GetOneWayLagInSeconds() { SKELETON(); return default(float); }
+	float sentAt;
+	float oneWayLag;
+
+	public void Sent()
+	{
+		sentAt = Time.realtimeSinceStartup;
+	}
+
+	public void Answered()
+	{
+		oneWayLag = (Time.realtimeSinceStartup - sentAt) / 2f;
+	}
+
+	public float GetOneWayLagInSeconds()
+	{
+		return oneWayLag;
+	}
 }

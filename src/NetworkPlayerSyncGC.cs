@@ -1,11 +1,18 @@
 using UnityEngine;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
-public class NetworkPlayerSyncGC : MonoBehaviour
+/// <summary>
+/// NetworkPlayerSync online: the other copy's position comes through the peer message bridge
+/// (MultiPlayerGC's SyncPlayers sends it), so this one sends nothing.
+/// </summary>
+public class NetworkPlayerSyncGC : NetworkPlayerSync
 {
-	static void SKELETON() { throw new System.NotImplementedException("SKELETON"); }
-	public bool SyncPosition;
-	public void ResetPosition(Vector3 position) { SKELETON(); }
+	protected override void Send()
+	{
+	}
+
+	public void SyncPlayerGC(byte[] bytes)
+	{
+		string[] p = StringUtils.GetStringParamsFromBytes(bytes);
+		SyncPlayerRPC(float.Parse(p[0]), float.Parse(p[1]), int.Parse(p[2]));
+	}
 }

@@ -37,7 +37,7 @@ public class PlayerController : MonoBehaviour
 	public bool IsRemote { get; set; }
 	public bool IsLocal { get { return !IsRemote; } }
 	public bool Alive { get; set; }
-	public bool HadFirstJumped { get; private set; }
+	public bool HadFirstJumped { get; set; }
 	public Transform XForm { get { return transform; } }
 	public AudioSource AudioSource { get { return audio; } }
 	public PlayerType CurrentPlayerType { get; private set; }
