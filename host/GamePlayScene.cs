@@ -91,41 +91,77 @@ namespace Host
 		{
 			GameObject go = SceneBuilder.Root("PauseMenuController", typeof(PauseMenuController), typeof(AudioSource));
 			PauseMenuController menu = go.GetComponent<PauseMenuController>();
-			// A card per character, in the characters' order (the pool sorts them by name).
+			// The pause menu's camera stands where the gameplay camera zooms out to on a pause (the
+			// levels' zoom-out point), so that a click through the main camera hits what it sees.
+			menu.pauseCamera = (Camera)SceneBuilder.Blank(typeof(Camera), "pauseCamera", go.transform, null);
+			menu.pauseCamera.transform.position = new Vector3(0f, 1.5f, -20f);
+			// A card per character, then the health and perk slot upgrades, in that order (the pool
+			// sorts them by name); each card is its own button. Its zoomed-in part (its level and
+			// level-up button) stands apart, not scaled with the card, at one place for all cards.
 			GameObject cards = SceneBuilder.Child(go, "buttonsCharactersPool");
-			for (int i = 0; i < GConst.CHARACTER_NAMES.Length; i++)
+			GameObject zoomedIns = SceneBuilder.Child(go, "ZoomedInCards");
+			for (int i = 0; i <= (int)PlayerType.CharacterType.PerkSlots; i++)
 			{
-				GameObject card = SceneBuilder.Child(cards, "Card" + i.ToString("00"), typeof(CharacterCard));
-				CharacterCard c = card.GetComponent<CharacterCard>();
+				Button card = (Button)SceneBuilder.Blank(typeof(Button), "Card" + i.ToString("00"), cards.transform, null);
+				CharacterCard c = card.gameObject.AddComponent<CharacterCard>();
 				c.playerType = (PlayerType.CharacterType)i;
-				c.muffinsRequiredToUnlock = i * 20;
-				GameObject zoomedIn = SceneBuilder.Child(card, "ZoomedIn");
+				c.buttonCard = card;
+				c.muffinsRequiredToUnlock = i < GConst.CHARACTER_NAMES.Length ? i * 20 : 0;
+				if (c.playerType == PlayerType.CharacterType.PerkSlots)
+					c.maxLevel = 6;
+				Text(card.gameObject, "label").text = c.playerType.ToString();
+				GameObject zoomedIn = SceneBuilder.Child(zoomedIns, "ZoomedIn" + i.ToString("00"));
 				c.textLevelZoomedIn = Text(SceneBuilder.Child(zoomedIn, "Level"), "textLevelZoomedIn");
+				c.buttonLevelUp = (Button)SceneBuilder.Blank(typeof(Button), "buttonLevelUp", zoomedIn.transform, null);
+				c.buttonLevelUp.transform.position = new Vector3(0f, -3f, 0f);
 				zoomedIn.SetActive(false);
 			}
 			menu.buttonsCharactersPool = cards.transform;
+			// What the menu makes copies of, kept hidden: the perk lists' item and the buy pop-ups.
+			GameObject prefabs = SceneBuilder.Child(go, "prefabs");
+			GameObject perk = SceneBuilder.Blank(typeof(GameObject), "perk", prefabs.transform, null) as GameObject;
+			perk.AddComponent<ScrollListItem>().thumbImage = SceneBuilder.Child(perk, "thumb", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+			Text(perk, "label");
+			menu.scrollListItemPrefab = perk;
+			foreach (string field in new[] { "popupBuyAllCharactersPrefab", "popupBuyAllCharactersPrefabOuya", "popupBuyAllCharactersAmazonPrefab", "popupUnlockFullGamePrefab", "mouseCursorPrefab" })
+			{
+				System.Reflection.FieldInfo f = typeof(PauseMenuController).GetField(field);
+				f.SetValue(menu, SceneBuilder.Blank(f.FieldType, field, prefabs.transform, null));
+			}
 			SceneBuilder.Fill(go, Sizes("nextUnlockText", 2, "nextUnlockThumb", 2, "thumbsPerks", 6));
-			// The menus that show and hide as a group (a button's parent is its menu), hidden; the
-			// options stay on, as the menu reads its toggles' texts when it wakes (the pause camera,
-			// off until the game pauses, is what hides the menu).
-			Group(menu, go, "PauseGroup", "buttonResumeGame", "buttonQuitToMenu", "buttonOptions", "buttonHelp", "buttonMoreGames", "badgePlayHaven");
-			Group(menu, go, "OptionsGroup", "buttonOptionsBack", "buttonSoundToggle", "buttonMusicToggle", "buttonVoiceFXToggle", "buttonBluetoothToggle", "buttonBluetoothHelp", "buttonSetGameplayButtonPositions").SetActive(true);
+			// The perk lists below the other objects, the second one lower still.
+			menu.perkScrollList1.transform.position = new Vector3(0f, -6f, 0f);
+			menu.perkScrollList2.transform.position = new Vector3(0f, -7f, 0f);
+			// The menus that show and hide as a group (a button's parent is its menu), hidden.
+			GameObject pause = Group(menu, go, "PauseGroup", "buttonResumeGame", "buttonQuitToMenu", "buttonOptions", "buttonHelp", "buttonMoreGames", "badgePlayHaven");
+			Group(menu, go, "OptionsGroup", "buttonOptionsBack", "buttonSoundToggle", "buttonMusicToggle", "buttonVoiceFXToggle", "buttonBluetoothToggle", "buttonBluetoothHelp", "buttonSetGameplayButtonPositions");
 			Group(menu, go, "QuitGroup", "buttonQuitYes", "buttonQuitNo");
 			Group(menu, go, "HelpGroup", "buttonHelpBack");
 			Group(menu, go, "ButtonPositionsGroup", "buttonBackButtonPositions", "buttonResetButtonPositions", "draggButtonsParent");
-			Group(menu, go, "CharactersGroup", "buttonBackFromLvlUpCharacters", "buttonBuyPoints", "buttonsCharactersPool", "pointsText");
+			zoomedIns.transform.parent = Group(menu, go, "CharactersGroup", "buttonBackFromLvlUpCharacters", "buttonBuyPoints", "buttonsCharactersPool", "pointsText").transform;
 			Group(menu, go, "MogaGroup", "buttonBackMoga");
 			Group(menu, go, "MogaProGroup", "buttonBackMogaPro");
 			Group(menu, go, "BluetoothHelpGroup", "buttonBluetoothHelpBack");
-			Group(menu, go, "NextCharacterGroup", "pauseNextCharacterUnlockMuffinCount");
-			Group(menu, Group(menu, go, "NextLevelGroup"), "NextLevelCount", "pauseNextLevelUnlockMuffinCount").SetActive(true);
-			menu.nextUnlockText[0].transform.parent = Group(menu, menu.groupAfterDeathMenu, "NextUnlockSmall").transform;
-			menu.nextUnlockText[1].transform.parent = Group(menu, menu.groupAfterDeathMenu, "NextUnlockLarge").transform;
+			// The pause menu's next unlocks, shown with it.
+			Group(menu, pause, "NextCharacterGroup", "pauseNextCharacterUnlockMuffinCount");
+			Group(menu, Group(menu, pause, "NextLevelGroup"), "NextLevelCount", "pauseNextLevelUnlockMuffinCount").SetActive(true);
+			menu.nextUnlockText[0].transform.parent = Group(menu, menu.groupAfterDeathMenu, "NextUnlockLarge", "textMeshRequiredLarge").transform;
+			menu.nextUnlockText[1].transform.parent = Group(menu, menu.groupAfterDeathMenu, "NextUnlockSmall", "textMeshRequiredSmall", "textMeshUnlockCost").transform;
+			foreach (string field in new[] { "buttonBuyPoints5", "buttonBuyPoints15", "buttonBuyPoints25", "buttonBuyPoints50", "buttonBuyPoints100", "buttonBuyPointsBack" })
+				Move(menu, field, menu.groupBuyPointsMenu);
+			// A purchase's progress message, with its back and finish buttons that show by turns.
+			Move(menu, "buttonBuyPointsConnectionBack", menu.buyPointsConnectionMessage.gameObject);
+			Move(menu, "buttonFinishTransaction", menu.buyPointsConnectionMessage.gameObject);
+			Move(menu, "notificationBadgeText", menu.notificationBadge.gameObject);
 			foreach (string field in new[] { "buttonRestart", "buttonLevelSelect", "buttonLevelUpCharacters", "notificationBadge", "playerLevelText", "textBelowXPBar", "multiplierText", "XpProgressBar", "XpProgressBarFrame", "perkScrollList1", "perkScrollList2", "currentScore" })
 				Move(menu, field, menu.groupAfterDeathMenu);
+			// A button without a text shows its name.
 			foreach (Button button in go.GetComponentsInChildren<Button>(true))
 				if (!button.buttonText)
-					Text(button.gameObject, "text");
+					Text(button.gameObject, "label").text = button.name;
+			foreach (Component hidden in new Component[] { menu.buttonBuyPointsConnectionBack, menu.buttonFinishTransaction, menu.buyPointsConnectionMessage, menu.buttonBackToMainMenuFromMultiplayerGC })
+				hidden.gameObject.SetActive(false);
+			prefabs.SetActive(false);
 			menu.groupAfterDeathMenu.SetActive(false);
 			menu.groupBuyPointsMenu.SetActive(false);
 			return menu;
@@ -229,7 +265,7 @@ namespace Host
 			GameObject pit = Point(root, "FallOffTrigger", new Vector3(0f, -6f, 0f), typeof(FallOffTrigger));
 			BoxCollider pitBox = pit.GetComponent<BoxCollider>();
 			pitBox.isTrigger = true;
-			pitBox.size = new Vector3(40f, 4f, 10f);
+			pitBox.size = new Vector3(60f, 4f, 10f);
 			ls.doubleRainbow = SceneBuilder.Child(root, "doubleRainbow", typeof(DoubleRainbow)).GetComponent<DoubleRainbow>();
 
 			if (beanstalk)

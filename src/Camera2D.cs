@@ -621,6 +621,7 @@ public class Camera2D: MonoBehaviour
 		maxZoomOutPosition = new Vector3(0f, Mathf.Clamp(xForm.position.y, CameraLimitDown(), CameraLimitUp()), ZoomZPosition);
 	}
 	
+    // Steps on real time: the pause stops game time (timeScale 0) while the camera zooms out.
     IEnumerator ZoomOutToLandscapeCR()
 	{
 		initialZoomingTimer = ZOOM_TIME; //use this as zoom time
@@ -638,7 +639,7 @@ public class Camera2D: MonoBehaviour
 			UpdateSideLimits();
 			UpdateVerticalLimits();
 			
-			initialZoomingTimer -= Time.deltaTime;
+			initialZoomingTimer -= Time.unscaledDeltaTime;
 			yield return null;
 		}
 		
@@ -650,7 +651,7 @@ public class Camera2D: MonoBehaviour
 		{
 			//continue to zoom to max position
 			xForm.position = Mathfx.EaseOutExpo(initialPositionBeforeZooming, zoomOutPoint.position, 1f - initialZoomingTimer / ZOOM_TIME);
-			initialZoomingTimer -= Time.deltaTime;
+			initialZoomingTimer -= Time.unscaledDeltaTime;
 			yield return null;
 		}
 		

@@ -114,19 +114,13 @@ public class GamePlayController : MonoBehaviour
 		if (paused || !playerController.Alive)
 			return;
 		paused = true;
+		// Time stops; the camera zooms out and the music turns down on real time.
+		Time.timeScale = 0f;
 		ShowGamePlayGUI(false);
 		currCamera.EnterPauseMenu(true);
-		StartCoroutine(StopTimeWhenZoomedOut());
+		FadePauseMusic(true);
 		pauseMenuController.pauseCamera.enabled = true;
 		pauseMenuController.ShowPauseMenu(true);
-	}
-
-	// The camera zooms out on game time (a second), so time stops once it is out.
-	IEnumerator StopTimeWhenZoomedOut()
-	{
-		yield return new WaitForSeconds(1f);
-		if (paused)
-			Time.timeScale = 0f;
 	}
 
 	public void ResumeGameFromPause()
@@ -134,6 +128,13 @@ public class GamePlayController : MonoBehaviour
 		paused = false;
 		Time.timeScale = 1f;
 		currCamera.ExitPauseMenu(true);
+		FadePauseMusic(false);
+	}
+
+	void FadePauseMusic(bool pause)
+	{
+		musicManager.StopCoroutine("FadePauseMusic");
+		musicManager.StartCoroutine("FadePauseMusic", pause);
 	}
 
 	/// <summary>

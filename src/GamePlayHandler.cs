@@ -152,8 +152,12 @@ public class GamePlayHandler : MonoBehaviour
 		gc.playerController.ActivePerk = perks;
 	}
 
+	/// <summary>
+	/// Quit confirmed: the progress that the pause menu saved goes to disk, then back to the menu.
+	/// </summary>
 	public virtual void OnbuttonQuitYesPressed(object sender, EventArgs ea)
 	{
+		PlayerPrefs.Save();
 		Time.timeScale = 1f;
 		ApplicationTools.LoadLevelMainMenu(false);
 	}

@@ -25,6 +25,7 @@ public class PopUpSystem : MonoBehaviour
 	List<PopUpMessage> messages = new List<PopUpMessage>();
 	List<string> achievementMessages = new List<string>();
 	PopUpMessage current;
+	bool showingAchievements;
 
 	PopUpMessage Add(PopUpMessage message, string title, string text, EventHandler onDismiss, PopUpWindow window, AudioClip sound)
 	{
@@ -113,14 +114,17 @@ public class PopUpSystem : MonoBehaviour
 		ShowNext();
 	}
 
+	// A call while messages are showing leaves the new ones to that run (restarting it would leave
+	// the shown one up).
 	public void ShowAllAchievementMessages()
 	{
-		StopCoroutine("ShowAchievements");
-		StartCoroutine("ShowAchievements");
+		if (!showingAchievements)
+			StartCoroutine(ShowAchievements());
 	}
 
 	IEnumerator ShowAchievements()
 	{
+		showingAchievements = true;
 		while (achievementMessages.Count > 0)
 		{
 			popupAchievement.SetMessage(achievementMessages[0]);
@@ -130,5 +134,6 @@ public class PopUpSystem : MonoBehaviour
 			yield return new WaitForSeconds(ACHIEVEMENT_TIME);
 			popupAchievement.gameObject.SetActive(false);
 		}
+		showingAchievements = false;
 	}
 }

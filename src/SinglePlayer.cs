@@ -105,11 +105,14 @@ public class SinglePlayer : GamePlayHandler
 	}
 
 	/// <summary>
-	/// The run's achievements: kills by character and the muffins gathered in all.
+	/// The run's achievements: kills by character and by monster, and the muffins gathered in all.
+	/// The monsters' death counts (already in the loading-screen statistics) start again at zero.
 	/// </summary>
 	protected void AchievementsCheck()
 	{
 		AchievementManager.UpdateCharacterStats(gc.playerController);
+		AchievementManager.AchKillSpecificEnemy();
+		AchievementManager.STATS_DEAD_COUNT_ENEMY_SMALL = AchievementManager.STATS_DEAD_COUNT_ENEMY_LARGE = AchievementManager.STATS_DEAD_COUNT_ENEMY_FLYING = 0;
 		AchievementManager.AchTotalMuffinsCollected(prefsKeeper.MuffinCount);
 	}
 

@@ -10,12 +10,13 @@ namespace UnityEngine
 {
 	public sealed class Time
 	{
-		static float timeValue, deltaTimeValue, realtime, timeScaleValue = 1f;
+		static float timeValue, deltaTimeValue, unscaledDeltaTimeValue, realtime, timeScaleValue = 1f;
 		static int frames;
 		internal static float levelLoadTime;
 
 		public static float time { get { return timeValue; } }
 		public static float deltaTime { get { return deltaTimeValue; } }
+		public static float unscaledDeltaTime { get { return unscaledDeltaTimeValue; } }
 		public static float fixedDeltaTime = 0.02f;
 		public static float realtimeSinceStartup { get { return realtime; } }
 		public static int frameCount { get { return frames; } }
@@ -31,13 +32,14 @@ namespace UnityEngine
 		{
 			frames++;
 			realtime += frameTime;
+			unscaledDeltaTimeValue = frameTime;
 			deltaTimeValue = frameTime * timeScaleValue;
 			timeValue += deltaTimeValue;
 		}
 
 		internal static void Reset()
 		{
-			timeValue = deltaTimeValue = realtime = levelLoadTime = 0f;
+			timeValue = deltaTimeValue = unscaledDeltaTimeValue = realtime = levelLoadTime = 0f;
 			timeScaleValue = 1f;
 			fixedDeltaTime = 0.02f;
 			frames = 0;
