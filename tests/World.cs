@@ -13,7 +13,7 @@ namespace Tests
 	/// Each test starts in a fresh world: no objects, the start's scene builders registered, prefs
 	/// in memory, LAN announcements sent to this machine, the game's log kept in Log.
 	/// </summary>
-	public abstract class World
+	public abstract class World : IDisposable
 	{
 		protected readonly StringWriter Log = new StringWriter();
 
@@ -25,6 +25,13 @@ namespace Tests
 			PlayerPrefs.UseFile(null);
 			Scenes.Register();
 			Scenes.LanBroadcast = "127.0.0.1";
+		}
+
+		// A LAN search or announcement left running would keep its port from the next test.
+		public void Dispose()
+		{
+			foreach (LanBroadcastService lan in UnityEngine.Object.FindObjectsOfType(typeof(LanBroadcastService)))
+				lan.StopBroadCasting();
 		}
 
 		// One object with the script, its unset fields filled as the start's builders fill them.
