@@ -62,6 +62,10 @@ public class LanBroadcastService : MonoBehaviour {
 
 	void EndAsyncReceive(IAsyncResult objResult)
 	{
+		// Runs on a pool thread: stopping the search closes the client under it, and an exception
+		// escaping here would end the program.
+		try
+		{
         if (objUDPClient != null)
         {
             IPEndPoint objIPEndPoint = new IPEndPoint(IPAddress.Any, 0);
@@ -76,6 +80,11 @@ public class LanBroadcastService : MonoBehaviour {
 
 		if (currentState == enuState.Searching)
 			BeginAsyncReceive();
+		}
+		catch (Exception e)
+		{
+			DebugMuffin.LogWarning("Receive exception : " + e.Message);
+		}
 	}
 
 	void StartAnnouncing()
