@@ -137,8 +137,6 @@ namespace UnityEngine
 		internal bool started;
 		internal bool onEnableCalled;
 
-		public bool useGUILayout = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return Engine.Coroutines.Start(this, routine, null);

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static string deviceModel { get { return Engine.DeviceModel; } }
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
 	}
 
 	public enum FullScreenMovieControlMode

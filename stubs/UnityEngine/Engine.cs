@@ -88,11 +88,6 @@ namespace UnityEngine
 			scenes.Add(new KeyValuePair<string, Action>(name, build));
 		}
 
-		public static int SceneCount
-		{
-			get { return scenes.Count; }
-		}
-
 		internal static int SceneIndex(string name)
 		{
 			for (int i = 0; i < scenes.Count; i++)
@@ -330,9 +325,7 @@ namespace UnityEngine
 			}
 			if (!additive)
 			{
-				Application.loadedLevelIndex = index;
 				Application.loadedLevelNameValue = name;
-				Time.levelLoadTime = Time.time;
 				foreach (MonoBehaviour mb in ActiveBehaviours())
 					Messages.SendWithOptionalArgument(mb, "OnLevelWasLoaded", index);
 			}

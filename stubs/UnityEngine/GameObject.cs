@@ -245,19 +245,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> found = new List<GameObject>();
-			foreach (GameObject go in Engine.LiveObjects())
-				if (go.tag == tag && go.activeInHierarchy)
-					found.Add(go);
-			return found.ToArray();
-		}
 	}
 
 	public enum SendMessageOptions

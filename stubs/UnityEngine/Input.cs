@@ -19,7 +19,6 @@ namespace UnityEngine
 
 		public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
 		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.LandscapeLeft; } }
-		public static bool multiTouchEnabled = true;
 
 		public static Vector3 mousePosition { get { return mousePositionValue; } }
 		public static int touchCount { get { return touches.Length; } }
@@ -44,7 +43,6 @@ namespace UnityEngine
 			return !keys.Contains(key) && previousKeys.Contains(key);
 		}
 
-		public static bool anyKey { get { return keys.Count > 0 || mouse[0] || mouse[1] || mouse[2]; } }
 		public static bool anyKeyDown
 		{
 			get
@@ -95,14 +93,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public static bool GetButtonUp(string buttonName)
-		{
-			foreach (KeyCode k in ButtonKeys(buttonName))
-				if (GetKeyUp(k))
-					return true;
-			return false;
-		}
-
 		// Keyboard axes snap to -1, 0 or 1; a value set by the host (a pad's stick) wins.
 		public static float GetAxisRaw(string axisName)
 		{
@@ -116,11 +106,6 @@ namespace UnityEngine
 			if (GetKey(mapped[0])) result -= 1f;
 			if (GetKey(mapped[1])) result += 1f;
 			return result;
-		}
-
-		public static float GetAxis(string axisName)
-		{
-			return GetAxisRaw(axisName);
 		}
 
 		// The Input Manager's settings: a named button pressed by any of its keys, an axis by a negative and a positive key.
@@ -152,14 +137,6 @@ namespace UnityEngine
 		public static void SetTouches(params Touch[] current)
 		{
 			touches = current;
-		}
-
-		public static void SetAxis(string axisName, float? value)
-		{
-			if (value.HasValue)
-				axisValues[axisName] = value.Value;
-			else
-				axisValues.Remove(axisName);
 		}
 
 		internal static void EndFrame()
@@ -202,7 +179,6 @@ namespace UnityEngine
 		public Vector2 position { get { return positionValue; } }
 		public Vector2 deltaPosition { get { return deltaPositionValue; } }
 		public TouchPhase phase { get { return phaseValue; } }
-		public int tapCount { get { return 1; } }
 	}
 
 	public enum TouchPhase

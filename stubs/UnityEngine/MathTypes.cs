@@ -6,10 +6,8 @@ namespace UnityEngine
 	public struct Mathf
 	{
 		public const float PI = 3.14159274f;
-		public const float Infinity = float.PositiveInfinity;
 		public const float Deg2Rad = 0.0174532924f;
 		public const float Rad2Deg = 57.29578f;
-		public const float Epsilon = 1.401298E-45f;
 
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int value) { return Math.Abs(value); }
@@ -24,7 +22,6 @@ namespace UnityEngine
 		public static float Log(float f) { return (float)Math.Log(f); }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
@@ -54,25 +51,11 @@ namespace UnityEngine
 			return from + (to - from) * Clamp01(t);
 		}
 
-		public static float InverseLerp(float from, float to, float value)
-		{
-			if (from == to)
-				return 0f;
-			return Clamp01((value - from) / (to - from));
-		}
-
 		public static float MoveTowards(float current, float target, float maxDelta)
 		{
 			if (Math.Abs(target - current) <= maxDelta)
 				return target;
 			return current + Sign(target - current) * maxDelta;
-		}
-
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = -2f * t * t * t + 3f * t * t;
-			return to * t + from * (1f - t);
 		}
 
 		public static float Max(float a, float b) { return a > b ? a : b; }
@@ -94,11 +77,6 @@ namespace UnityEngine
 			foreach (float v in values)
 				if (v < m) m = v;
 			return m;
-		}
-
-		public static bool Approximately(float a, float b)
-		{
-			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.121039E-44f);
 		}
 
 		public static float Repeat(float t, float length)
@@ -187,13 +165,11 @@ namespace UnityEngine
 		}
 
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
 		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color grey { get { return gray; } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public static Color Lerp(Color a, Color b, float t)
@@ -264,7 +240,6 @@ namespace UnityEngine
 
 		public Vector3 center { get { return centerValue; } set { centerValue = value; } }
 		public Vector3 size { get { return extentsValue * 2f; } set { extentsValue = value * 0.5f; } }
-		public Vector3 extents { get { return extentsValue; } }
 		public Vector3 min { get { return centerValue - extentsValue; } }
 		public Vector3 max { get { return centerValue + extentsValue; } }
 

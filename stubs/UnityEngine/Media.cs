@@ -26,7 +26,6 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public float time;
 		public float speed = 1f;
-		public float weight = 1f;
 		public bool enabled;
 		public WrapMode wrapMode = WrapMode.Default;
 
@@ -72,12 +71,6 @@ namespace UnityEngine
 				}
 				return state;
 			}
-		}
-
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			AnimationState state = this[newName];
-			state.clip = clip;
 		}
 
 		string DefaultName
@@ -170,10 +163,6 @@ namespace UnityEngine
 			this[name].time = 0f;
 		}
 
-		public void Sample()
-		{
-		}
-
 		internal override void EngineUpdate()
 		{
 			if (!enabled)
@@ -221,9 +210,7 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool mute;
 		public bool loop;
-		public bool playOnAwake = true;
 		public bool bypassEffects;
-		public float minDistance = 1f;
 		public float maxDistance = 500f;
 		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
 		public float time;

@@ -18,11 +18,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return instanceId;
-		}
-
 		static bool IsNull(Object o)
 		{
 			return ReferenceEquals(o, null) || o.destroyed;

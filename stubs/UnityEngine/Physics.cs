@@ -51,7 +51,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public bool isKinematic;
-		public bool useGravity = true;
 	}
 
 	public static class Physics

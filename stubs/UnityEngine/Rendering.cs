@@ -121,11 +121,6 @@ namespace UnityEngine
 		public void SetTextureOffset(string propertyName, Vector2 offset) { properties[propertyName + "_ST_offset"] = offset; }
 		public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "_ST_offset", Vector2.zero); }
 
-		public bool HasProperty(string propertyName)
-		{
-			return properties.ContainsKey(propertyName);
-		}
-
 		internal override Object CloneObject()
 		{
 			Material copy = new Material(this);
@@ -152,7 +147,6 @@ namespace UnityEngine
 	public sealed class RenderTexture : Texture
 	{
 		public int depth;
-		bool created;
 
 		public RenderTexture(int width, int height, int depth)
 		{
@@ -161,20 +155,9 @@ namespace UnityEngine
 			this.depth = depth;
 		}
 
-		public bool Create()
-		{
-			created = true;
-			return true;
-		}
-
-		public bool IsCreated()
-		{
-			return created;
-		}
-
+		// There is no GPU memory to free.
 		public void Release()
 		{
-			created = false;
 		}
 	}
 
@@ -197,7 +180,6 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public TextAnchor anchor = TextAnchor.UpperLeft;
 		public float characterSize = 1f;
-		public int fontSize;
 
 		// Shown when its object is active and its renderer, if any, is enabled.
 		public bool IsVisible
@@ -218,11 +200,8 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public Color backgroundColor = Color.black;
-		public int cullingMask = -1;
 		public RenderTexture targetTexture;
 		float aspectValue = -1f;
 
@@ -266,9 +245,6 @@ namespace UnityEngine
 		{
 			get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
 		}
-
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
 
 		// Half the view's height at distance 1 (perspective) or at any distance (orthographic).
 		float HalfHeight(float distance)
@@ -340,11 +316,6 @@ namespace UnityEngine
 
 		public Vector3 origin { get { return originValue; } }
 		public Vector3 direction { get { return directionValue; } }
-
-		public Vector3 GetPoint(float distance)
-		{
-			return originValue + directionValue * distance;
-		}
 	}
 
 	public class GUI

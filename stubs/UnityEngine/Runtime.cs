@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		static float timeValue, deltaTimeValue, unscaledDeltaTimeValue, realtime, timeScaleValue = 1f;
 		static int frames;
-		internal static float levelLoadTime;
 
 		public static float time { get { return timeValue; } }
 		public static float deltaTime { get { return deltaTimeValue; } }
@@ -20,7 +19,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime = 0.02f;
 		public static float realtimeSinceStartup { get { return realtime; } }
 		public static int frameCount { get { return frames; } }
-		public static float timeSinceLevelLoad { get { return timeValue - levelLoadTime; } }
 
 		public static float timeScale
 		{
@@ -39,7 +37,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			timeValue = deltaTimeValue = unscaledDeltaTimeValue = realtime = levelLoadTime = 0f;
+			timeValue = deltaTimeValue = unscaledDeltaTimeValue = realtime = 0f;
 			timeScaleValue = 1f;
 			fixedDeltaTime = 0.02f;
 			frames = 0;
@@ -48,7 +46,6 @@ namespace UnityEngine
 
 	public sealed class Application
 	{
-		internal static int loadedLevelIndex = -1;
 		internal static string loadedLevelNameValue = string.Empty;
 		internal static bool quitting;
 
@@ -58,11 +55,7 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static int targetFrameRate = -1;
-		public static bool runInBackground;
-		public static int loadedLevel { get { return loadedLevelIndex; } }
 		public static string loadedLevelName { get { return loadedLevelNameValue; } }
-		public static int levelCount { get { return Engine.SceneCount; } }
-		public static bool isLoadingLevel { get { return false; } }
 
 		public static string persistentDataPath
 		{
@@ -103,7 +96,6 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			loadedLevelIndex = -1;
 			loadedLevelNameValue = string.Empty;
 			quitting = false;
 			targetFrameRate = -1;
@@ -122,10 +114,6 @@ namespace UnityEngine
 		public static bool showCursor = true;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
 		public static bool fullScreen = true;
-		public static bool autorotateToPortrait;
-		public static bool autorotateToPortraitUpsideDown;
-		public static bool autorotateToLandscapeLeft = true;
-		public static bool autorotateToLandscapeRight = true;
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
@@ -242,21 +230,6 @@ namespace UnityEngine
 			string directory = Path.GetDirectoryName(Path.GetFullPath(filePath));
 			Directory.CreateDirectory(directory);
 			File.WriteAllLines(filePath, lines, new UTF8Encoding(false));
-		}
-
-		public static bool HasKey(string key)
-		{
-			return values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			values.Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			values.Clear();
 		}
 
 		public static int GetInt(string key)

@@ -175,19 +175,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string name)
-		{
-			return Find(name);
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform)
-				if (t == parent)
-					return true;
-			return false;
-		}
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			return position + rotation * Vector3.Scale(lossyScale, point);
@@ -198,11 +185,6 @@ namespace UnityEngine
 			Vector3 local = Quaternion.Inverse(rotation) * (point - position);
 			Vector3 scale = lossyScale;
 			return new Vector3(Divide(local.x, scale.x), Divide(local.y, scale.y), Divide(local.z, scale.z));
-		}
-
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
 		}
 
 		public void Translate(Vector3 translation)

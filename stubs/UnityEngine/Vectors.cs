@@ -290,33 +290,6 @@ namespace UnityEngine
 			return new Quaternion((f.x + r.z) / s2, (f.y + u.z) / s2, 0.25f * s2, (r.y - u.x) / s2);
 		}
 
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float cos = Dot(a, b);
-			if (cos < 0f)
-			{
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-				cos = -cos;
-			}
-			float ka, kb;
-			if (cos > 0.9995f)
-			{
-				ka = 1f - t;
-				kb = t;
-			}
-			else
-			{
-				float angle = (float)Math.Acos(cos);
-				float sin = (float)Math.Sin(angle);
-				ka = (float)Math.Sin((1f - t) * angle) / sin;
-				kb = (float)Math.Sin(t * angle) / sin;
-			}
-			Quaternion q = new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb);
-			float n = (float)Math.Sqrt(Dot(q, q));
-			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
-		}
-
 		public Vector3 eulerAngles
 		{
 			get
