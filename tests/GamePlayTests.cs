@@ -24,14 +24,6 @@ namespace Tests
 			Engine.RunFrames(5);
 		}
 
-		static void Click(string name)
-		{
-			Vector3 point = Commands.ScreenPoint(Commands.FindClickable(name));
-			Input.SetMouse(point, true);
-			Engine.RunFrames(1);
-			Input.SetMouse(point, false);
-			Engine.RunFrames(1);
-		}
 
 		static void Key(KeyCode key, int frames)
 		{

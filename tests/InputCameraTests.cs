@@ -11,17 +11,9 @@ namespace Tests
 		PlayerController player;
 		InputController input;
 
-		// A level from the start's builders, its run started (as a tap on the loading screen does).
 		void Play(int level)
 		{
-			PrefsWriter.SetValue<int>("LevelToLoad", level);
-			Engine.LoadLevelNow(Scenes.GamePlay, false);
-			Engine.RunFrame();
-			gc = GamePlayController.Instance;
-			gc.LoadingScreenObject.LevelWasLoaded(true);
-			// No enemies: they would end the run.
-			Instantiator.Instance.StopCoroutine("SpawnEnemies");
-			Seconds(1.2f);
+			gc = StartLevel(level);
 			camera = gc.currCamera;
 			player = gc.playerController;
 			input = gc.inputController;

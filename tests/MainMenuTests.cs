@@ -11,15 +11,8 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The main menu as the start opens it, driven by clicks through the engine's loop.</summary>
-	public class MainMenuTests : World, IDisposable
+	public class MainMenuTests : World
 	{
-		// The announcement port stays this copy's own only while a test searches.
-		public void Dispose()
-		{
-			foreach (LanBroadcastService service in UnityEngine.Object.FindObjectsOfType(typeof(LanBroadcastService)))
-				service.StopBroadCasting();
-		}
-
 		// After the first run (which goes straight into the first level).
 		static MainMenuView Open()
 		{
@@ -29,17 +22,6 @@ namespace Tests
 			return MainMenuView.Instance;
 		}
 
-		// Presses and releases the mouse over the object, as the host's click does.
-		static void Click(string name)
-		{
-			GameObject target = Commands.FindClickable(name);
-			Assert.True(target != null, name + " is not on screen");
-			Vector3 point = Commands.ScreenPoint(target);
-			Input.SetMouse(point, true);
-			Engine.RunFrame();
-			Input.SetMouse(point, false);
-			Engine.RunFrame();
-		}
 
 		static void Clicks(params string[] names)
 		{
@@ -47,10 +29,6 @@ namespace Tests
 				Click(name);
 		}
 
-		static string Shown()
-		{
-			return string.Join("\n", Commands.VisibleTexts());
-		}
 
 		static bool OnScreen(string name)
 		{

@@ -12,17 +12,16 @@ namespace Tests
 	/// Multiplayer on the beanstalk: this copy buys all levels and hosts, another copy of the start
 	/// joins through the LAN menu; and the rules, in one copy.
 	/// </summary>
-	public class MultiplayerTests : World, IDisposable
+	public class MultiplayerTests : World
 	{
 		readonly StringWriter output = new StringWriter();
 		Process copy;
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			if (copy != null && !copy.HasExited)
 				copy.Kill();
-			foreach (LanBroadcastService service in UnityEngine.Object.FindObjectsOfType(typeof(LanBroadcastService)))
-				service.StopBroadCasting();
+			base.Dispose();
 			Network.Disconnect();
 			GoogleIAB.PaidForTests = false;
 		}
@@ -38,21 +37,7 @@ namespace Tests
 			return done();
 		}
 
-		static void Click(string name)
-		{
-			GameObject target = Commands.FindClickable(name);
-			Assert.True(target != null, name + " is not on screen");
-			Vector3 point = Commands.ScreenPoint(target);
-			Input.SetMouse(point, true);
-			Engine.RunFrame();
-			Input.SetMouse(point, false);
-			Engine.RunFrame();
-		}
 
-		static string Shown()
-		{
-			return string.Join("\n", Commands.VisibleTexts());
-		}
 
 		string Printed()
 		{

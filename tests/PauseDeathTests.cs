@@ -12,17 +12,9 @@ namespace Tests
 		PauseMenuController menu;
 		PlayerController player;
 
-		// A level from the start's builders, its run started (as a tap on the loading screen does),
-		// without enemies.
 		void Play(int level)
 		{
-			PrefsWriter.SetValue<int>("LevelToLoad", level);
-			Engine.LoadLevelNow(Scenes.GamePlay, false);
-			Engine.RunFrame();
-			gc = GamePlayController.Instance;
-			gc.LoadingScreenObject.LevelWasLoaded(true);
-			Instantiator.Instance.StopCoroutine("SpawnEnemies");
-			Seconds(1.2f);
+			gc = StartLevel(level);
 			menu = gc.pauseMenuController;
 			player = gc.playerController;
 		}
@@ -56,16 +48,6 @@ namespace Tests
 			Engine.RunFrame();
 		}
 
-		static void Click(string name)
-		{
-			GameObject target = Commands.FindClickable(name);
-			Assert.True(target != null, name + " is not on screen");
-			Vector3 point = Commands.ScreenPoint(target);
-			Input.SetMouse(point, true);
-			Engine.RunFrame();
-			Input.SetMouse(point, false);
-			Engine.RunFrame();
-		}
 
 		static void Press(KeyCode key)
 		{
@@ -75,10 +57,6 @@ namespace Tests
 			Engine.RunFrame();
 		}
 
-		static string Shown()
-		{
-			return string.Join("\n", Commands.VisibleTexts());
-		}
 
 		static int Saved(string key)
 		{

@@ -28,7 +28,7 @@ namespace Tests
 		}
 
 		// A LAN search or announcement left running would keep its port from the next test.
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			foreach (LanBroadcastService lan in UnityEngine.Object.FindObjectsOfType(typeof(LanBroadcastService)))
 				lan.StopBroadCasting();
@@ -50,6 +50,38 @@ namespace Tests
 		protected static void Seconds(float seconds)
 		{
 			Engine.RunSeconds(seconds);
+		}
+
+		// Presses and releases the mouse over the object, as the host's click does.
+		protected static void Click(string name)
+		{
+			GameObject target = Commands.FindClickable(name);
+			Assert.True(target != null, name + " is not on screen");
+			Vector3 point = Commands.ScreenPoint(target);
+			Input.SetMouse(point, true);
+			Engine.RunFrame();
+			Input.SetMouse(point, false);
+			Engine.RunFrame();
+		}
+
+		// What `show` prints.
+		protected static string Shown()
+		{
+			return string.Join("\n", Commands.VisibleTexts());
+		}
+
+		// A level from the start's builders, its run started (as a tap on the loading screen does),
+		// without enemies (they would end the run).
+		protected static GamePlayController StartLevel(int level)
+		{
+			PrefsWriter.SetValue<int>("LevelToLoad", level);
+			Engine.LoadLevelNow(Scenes.GamePlay, false);
+			Engine.RunFrame();
+			GamePlayController gc = GamePlayController.Instance;
+			gc.LoadingScreenObject.LevelWasLoaded(true);
+			Instantiator.Instance.StopCoroutine("SpawnEnemies");
+			Seconds(1.2f);
+			return gc;
 		}
 
 		protected void NoErrors()
