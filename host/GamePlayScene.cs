@@ -141,6 +141,10 @@ namespace Host
 			Group(menu, go, "QuitGroup", "buttonQuitYes", "buttonQuitNo");
 			Group(menu, go, "HelpGroup", "buttonHelpBack");
 			Group(menu, go, "ButtonPositionsGroup", "buttonBackButtonPositions", "buttonResetButtonPositions", "draggButtonsParent");
+			// The button layout editor, as in the main menu: a control for each on-screen button.
+			menu.draggButtonsParent.gameObject.AddComponent<GUILayoutCreator>();
+			foreach (string control in MainMenuScene.Controls)
+				SceneBuilder.Blank(typeof(DraggButton), control, menu.draggButtonsParent, null);
 			zoomedIns.transform.parent = Group(menu, go, "CharactersGroup", "buttonBackFromLvlUpCharacters", "buttonBuyPoints", "buttonsCharactersPool", "pointsText").transform;
 			Group(menu, go, "MogaGroup", "buttonBackMoga");
 			Group(menu, go, "MogaProGroup", "buttonBackMogaPro");

@@ -40,13 +40,13 @@ namespace Host
 			// Shown by the view one by one, or by their own code.
 			new[] { "prefabs", "popupBuyAllLevelsPrefab", "popupBuyAllLevelsOuyaPrefab", "popupBuyAllLevelsAmazonPrefab", "popupBuyFullGameWindowsPrefab", "mouseCursorPrefab", "koreanRatingSignPrefab", "logoMuffinKnightChinesePrefab", "assetLoader" },
 		};
-		static readonly string[] MainButtons = { "buttonSinglePlayer", "buttonMultiplayer", "buttonOptions", "buttonOptionsLowerRight", "buttonQuit", "buttonGetFullGame", "buttonMoreGames", "notificationBadgePlayHaven", "notificationTextPlayHaven", "buttonGameCenter", "buttonAchievements", "buttonLeaderboards", "buttonYouTube", "buttonFacebook", "buttonTwitter", "buttonNearMe", "buttonMoreGamesChinaMobile", "buttonTheApps", "buttonOptionsTopLeft", "slidingMenuMultiplayer", "slidingMenuGameCenter", "slidingMenuExtras" };
+		static readonly string[] MainButtons = { "buttonSinglePlayer", "buttonMultiplayer", "buttonOptions", "buttonOptionsLowerRight", "buttonQuit", "buttonMoreGames", "notificationBadgePlayHaven", "notificationTextPlayHaven", "buttonGameCenter", "buttonAchievements", "buttonLeaderboards", "buttonYouTube", "buttonFacebook", "buttonTwitter", "buttonNearMe", "buttonMoreGamesChinaMobile", "buttonTheApps", "buttonOptionsTopLeft", "slidingMenuMultiplayer", "slidingMenuGameCenter", "slidingMenuExtras" };
 		// The multiplayer button's sliding buttons lie over the menus, so that they are there once the
 		// button has opened the local modes.
-		static readonly string[] HiddenAtStart = { "buttonMultiplayerLocal", "buttonMultiplayerOnline", "popUpWindow", "popupStatusMessage", "popupSignIntoFacebook", "popupQuit", "popupWithDescriptionAndConfirmButtons", "UnauthorizedUserMsg", "textAwesomeGames", "textServerIP", "iCloudSyncIcon" };
+		static readonly string[] HiddenAtStart = { "buttonMultiplayerLocal", "buttonMultiplayerOnline", "popUpWindow", "popupStatusMessage", "popupSignIntoFacebook", "popupQuit", "popupWithDescriptionAndConfirmButtons", "UnauthorizedUserMsg", "textAwesomeGames", "textServerIP", "iCloudSyncIcon", "buttonGetFullGame" };
 		static readonly string[] Toggles = { "buttonSoundToggle", "SOUND", "buttonMusicToggle", "MUSIC", "buttonVfxToggle", "VOICEFX", "buttonJoystickUpToggle", null, "buttonJoystickUpToggleMac", null, "buttonBluetoothToggle", "BLUETOOTH" };
 		// The gameplay controls that the button layout editor moves (CustomGUILayout reads them).
-		static readonly string[] Controls = { "arrowLeft", "arrowRight", "attackButton", "jumpButton", "perkButton", "pauseButton", "rageMeter" };
+		internal static readonly string[] Controls = { "arrowLeft", "arrowRight", "attackButton", "jumpButton", "perkButton", "pauseButton", "rageMeter" };
 		const int Levels = 9;
 
 		public static void Build()

@@ -19,6 +19,8 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			Engine.Reset();
+			// The player seeds its random numbers anew on each start.
+			UnityEngine.Random.seed = Environment.TickCount;
 			InputSettings.Apply();
 			PlayerPrefs.UseFile(Environment.GetEnvironmentVariable("GAME_PREFS_FILE") ?? "playerprefs.txt");
 			Engine.DeviceModel = Environment.GetEnvironmentVariable("GAME_DEVICE_MODEL") ?? Environment.MachineName;

@@ -51,6 +51,7 @@ namespace Tests
 			PrefsWriter.SetValueCSPM("LevelHighScore_0", 25);
 			MainMenuView view = Open();
 			Assert.Contains("label: buttonSinglePlayer", Shown());
+			Assert.False(OnScreen("buttonGetFullGame"));
 			Click("buttonSinglePlayer");
 			Assert.Contains("textMeshLevelName: Scene Bridge", Shown());
 			Assert.Contains("textLevelXpMultiplier: XP Multiplier\\n1.0X", Shown());
@@ -336,6 +337,27 @@ namespace Tests
 				}
 			}
 			Assert.Contains("textMeshMultiplayerStatus: " + ConditionalCompile.DeviceName + "\\nConnected", output.ToString());
+		}
+
+		[Fact]
+		public void AHostWhoseClientLeavesSaysSoAndAnnouncesAgain()
+		{
+			Open();
+			Clicks("buttonMultiplayer", "buttonLocalVersus", "buttonCreateWifiServer");
+			try
+			{
+				using (Process client = Process.Start(new ProcessStartInfo("dotnet", "Peer.dll 25000") { WorkingDirectory = AppContext.BaseDirectory }))
+				{
+					Until(() => Network.connections.Length == 1);
+					client.Kill();
+					Until(() => Shown().Contains("disconnected"));
+				}
+				Assert.Matches("textMeshNetworkRelatedMessages: .* - disconnected", Shown());
+			}
+			finally
+			{
+				Network.Disconnect();
+			}
 		}
 
 		[Fact]

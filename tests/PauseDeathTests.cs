@@ -97,6 +97,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ThePauseMenusLayoutEditorResetsAndSavesTheControls()
+		{
+			Play(2);
+			Press(KeyCode.Escape);
+			Seconds(1.2f);
+			foreach (string button in new[] { "buttonOptions", "buttonSetGameplayButtonPositions", "buttonResetButtonPositions", "buttonBackButtonPositions" })
+				Click(button);
+			Assert.True(PrefsWriter.GetValue(Prefs.GUI_CUSTOM_LAYOUT_SET, false));
+			Assert.False(float.IsNaN(PlayerPrefs.GetFloat(Prefs.GUI_LOCALPOSITION + "jumpButtonx", float.NaN)));
+			NoErrors();
+		}
+
+		[Fact]
 		public void QuitWithConfirmationSavesTheRunToDiskAndOpensTheMenu()
 		{
 			string file = Path.GetTempFileName();

@@ -422,9 +422,10 @@ namespace UnityEngine
 				Leave(how);
 			else
 			{
-				links.Remove(link);
+				// As in Unity, the leaving player is still among the connections while its message runs.
 				link.tcp.Close();
 				Engine.Broadcast("OnPlayerDisconnected", link.player);
+				links.Remove(link);
 			}
 		}
 
