@@ -1182,6 +1182,7 @@ public class PauseMenuController : MonoBehaviour, OuyaSDK.IGetProductsListener, 
     //[negative message] = err details -> [error]
     void ShowTransactionStatus(string message, bool success)
     {
+        StopCoroutine("BuyPointsTimer");
         if (success)
         {
             //get the level up points for the product
@@ -1876,6 +1877,9 @@ public class PauseMenuController : MonoBehaviour, OuyaSDK.IGetProductsListener, 
         int totaleMuffins = GamePlayController.Instance.PrefKeeper.MuffinCount + muffinsGathered;
         GamePlayController.Instance.PrefKeeper.SetValueCSPM("TOTAL_COUNT", totaleMuffins);
         GamePlayController.Instance.PrefKeeper.MuffinCount = totaleMuffins;
+        foreach (PlayerType.CharacterType type in GConst.UNLOCK_ORDER)
+            if (totaleMuffins >= characterUpgradeMenus[(int)type].muffinsRequiredToUnlock)
+                GamePlayController.Instance.PrefKeeper.SetValueCSPM(Prefs.CHARACTER_UNLOCKED + type, true);
 
         return newHighScore;
     }

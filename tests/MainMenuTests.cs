@@ -76,7 +76,7 @@ namespace Tests
 			PrefsWriter.SetValueCSPM("UserUsed_Knight", 7);
 			LoadingScreen screen = Open().loadingScreen;
 			Clicks("buttonSinglePlayer", "buttonPlayLevelSelect");
-			Assert.Contains("textStats: Killed you", Shown());
+			Assert.Contains("textStats: Killed by you\\n\\n\\n\\nKilled by you angry\\n\\n\\n\\n\\nKilled you", Shown());
 			Assert.DoesNotContain("textTip", Shown());
 			screen.LevelWasLoaded(false);
 			Assert.Contains("textTapToStart: Tap to start", Shown());

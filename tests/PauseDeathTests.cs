@@ -285,6 +285,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheTotalMuffinsUnlockCharactersAndAMuffinTurnsTheHeroIntoAnUnlockedOne()
+		{
+			PrefsWriter.SetValueCSPM(Prefs.MUFFIN_COUNT, 25);
+			Play(2);
+			Gather(1);
+			FallIntoThePit();
+			Assert.True(PrefsWriter.GetValueCSPM(Prefs.CHARACTER_UNLOCKED + "Knight", false));
+			Assert.True(PrefsWriter.GetValueCSPM(Prefs.CHARACTER_UNLOCKED + "Mage", false));
+			Assert.False(PrefsWriter.GetValueCSPM(Prefs.CHARACTER_UNLOCKED + "Gnome", false));
+			Restart();
+			Gather(1);
+			Assert.Equal(PlayerType.CharacterType.Mage, player.CurrentPlayerType.PlayerCharacterType);
+			Assert.Equal(1, Saved("UserUsed_Mage"));
+		}
+
+		[Fact]
 		public void TheDemoStopsXpAtPlayerLevelTwenty()
 		{
 			PrefsWriter.SetValueCSPM("PLAYER_LEVEL", 20);
@@ -340,6 +356,8 @@ namespace Tests
 			Assert.DoesNotContain("textLevelZoomedIn", Shown());
 			Click("buttonUnlockAllLevels");
 			Engine.RunFrames(2);
+			Assert.Contains("buyPointsConnectionMessage: Transaction cancelled.", Shown());
+			Seconds(20f);
 			Assert.Contains("buyPointsConnectionMessage: Transaction cancelled.", Shown());
 			Assert.True(GConst.DemoModeCharacters);
 			Click("buttonFinishTransaction");
