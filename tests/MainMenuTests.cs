@@ -281,32 +281,10 @@ namespace Tests
 			NoErrors();
 		}
 	
-		// Runs frames in real time until done, for at most 15 seconds.
+		// Waits for at most 15 seconds.
 		static void Until(Func<bool> done)
 		{
-			for (int i = 0; i < 750 && !done(); i++)
-			{
-				Engine.RunFrame();
-				Thread.Sleep(20);
-			}
-		}
-
-		// Another copy of the game (the start) on this machine, past its first run, fed these commands.
-		static Process Copy(string commands, StringWriter output)
-		{
-			string prefs = Path.GetTempFileName();
-			File.WriteAllText(prefs, "FIRST_TIME_RUNNING_GAME\ti\t0\nLevelUnlocked0Slot_0_Mode_0\ti\t1\n");
-			ProcessStartInfo start = new ProcessStartInfo("dotnet", "Host.dll");
-			start.WorkingDirectory = AppContext.BaseDirectory;
-			start.RedirectStandardInput = start.RedirectStandardOutput = true;
-			start.Environment["GAME_PREFS_FILE"] = prefs;
-			start.Environment["GAME_LAN_BROADCAST"] = "127.0.0.1";
-			Process copy = Process.Start(start);
-			copy.OutputDataReceived += (s, e) => { lock (output) output.WriteLine(e.Data); };
-			copy.BeginOutputReadLine();
-			copy.StandardInput.Write(commands.Replace(";", "\n"));
-			copy.StandardInput.Close();
-			return copy;
+			Until(done, 15f);
 		}
 
 		const string HostsAGame = "wait 0.5;click buttonMultiplayer;click buttonLocalVersus;click buttonCreateWifiServer;";

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -26,15 +25,10 @@ namespace Tests
 			GoogleIAB.PaidForTests = false;
 		}
 
-		// Runs frames in real time until done, for at most 20 seconds.
+		// Waits for at most 20 seconds.
 		static bool Until(Func<bool> done)
 		{
-			for (int i = 0; i < 1000 && !done(); i++)
-			{
-				Engine.RunFrame();
-				Thread.Sleep(20);
-			}
-			return done();
+			return Until(done, 20f);
 		}
 
 
@@ -45,28 +39,11 @@ namespace Tests
 				return output.ToString();
 		}
 
-		// The other copy, past its first run, fed these commands.
-		void StartCopy(string commands)
-		{
-			string prefs = Path.GetTempFileName();
-			File.WriteAllText(prefs, "FIRST_TIME_RUNNING_GAME\ti\t0\nLevelUnlocked0Slot_0_Mode_0\ti\t1\n");
-			ProcessStartInfo start = new ProcessStartInfo("dotnet", "Host.dll");
-			start.WorkingDirectory = AppContext.BaseDirectory;
-			start.RedirectStandardInput = start.RedirectStandardOutput = true;
-			start.Environment["GAME_PREFS_FILE"] = prefs;
-			start.Environment["GAME_LAN_BROADCAST"] = "127.0.0.1";
-			copy = Process.Start(start);
-			copy.OutputDataReceived += (s, e) => { lock (output) output.WriteLine(e.Data); };
-			copy.BeginOutputReadLine();
-			copy.StandardInput.Write(commands.Replace(";", "\n"));
-			copy.StandardInput.Close();
-		}
-
 		// It searches in the menu that the mode's clicks open, joins the first host it finds, taps
 		// to start once the level is in, then plays the commands.
 		void Join(string modeButtons, string commands)
 		{
-			StartCopy("wait 0.5;" + modeButtons + ";click buttonJoin;show;wait 8;click hostButton0;wait 8;click loadingScreen;" + commands);
+			copy = Copy("wait 0.5;" + modeButtons + ";click buttonJoin;show;wait 8;click hostButton0;wait 8;click loadingScreen;" + commands, output);
 		}
 
 		// This copy: all levels bought through the menu, then, once the other copy searches, a LAN
@@ -172,7 +149,7 @@ namespace Tests
 			Engine.RunFrames(2);
 			foreach (string name in new[] { "buttonMultiplayer", "buttonLocalVersus", "buttonJoin" })
 				Click(name);
-			StartCopy("wait 0.5;click buttonMultiplayer;click buttonLocalVersus;click buttonCreateWifiServer;wait 8;click buttonPlayLevelSelectWL;wait 3;click loadingScreen;wait 30");
+			copy = Copy("wait 0.5;click buttonMultiplayer;click buttonLocalVersus;click buttonCreateWifiServer;wait 8;click buttonPlayLevelSelectWL;wait 3;click loadingScreen;wait 30", output);
 			Assert.True(Until(() => Commands.FindClickable("hostButton0") != null), Printed());
 			Click("hostButton0");
 			Assert.True(Until(() => Shown().Contains("textTapToStart")), Printed());

@@ -22,14 +22,10 @@ namespace Tests
 			}
 		}
 
-		// Runs frames in real time until done, for at most 10 seconds.
+		// Waits for at most 10 seconds.
 		static void Until(Func<bool> done)
 		{
-			for (int i = 0; i < 500 && !done(); i++)
-			{
-				Engine.RunFrame();
-				Thread.Sleep(20);
-			}
+			Until(done, 10f);
 		}
 
 		[Fact]

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -82,6 +84,36 @@ namespace Tests
 			Instantiator.Instance.StopCoroutine("SpawnEnemies");
 			Seconds(1.2f);
 			return gc;
+		}
+
+		// Runs frames in real time until done, for at most that many seconds; whether it is done.
+		protected static bool Until(Func<bool> done, float seconds)
+		{
+			for (int i = 0; i < seconds * 50 && !done(); i++)
+			{
+				Engine.RunFrame();
+				Thread.Sleep(20);
+			}
+			return done();
+		}
+
+		// Another copy of the game (the start) on this machine, past its first run, fed these
+		// commands (";" between them); what it prints goes to output.
+		protected static Process Copy(string commands, StringWriter output)
+		{
+			string prefs = Path.GetTempFileName();
+			File.WriteAllText(prefs, "FIRST_TIME_RUNNING_GAME\ti\t0\nLevelUnlocked0Slot_0_Mode_0\ti\t1\n");
+			ProcessStartInfo start = new ProcessStartInfo("dotnet", "Host.dll");
+			start.WorkingDirectory = AppContext.BaseDirectory;
+			start.RedirectStandardInput = start.RedirectStandardOutput = true;
+			start.Environment["GAME_PREFS_FILE"] = prefs;
+			start.Environment["GAME_LAN_BROADCAST"] = "127.0.0.1";
+			Process copy = Process.Start(start);
+			copy.OutputDataReceived += (s, e) => { lock (output) output.WriteLine(e.Data); };
+			copy.BeginOutputReadLine();
+			copy.StandardInput.Write(commands.Replace(";", "\n"));
+			copy.StandardInput.Close();
+			return copy;
 		}
 
 		protected void NoErrors()
