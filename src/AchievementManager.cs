@@ -67,9 +67,10 @@ public class AchievementManager
         DebugMuffin.LogSelneren("FAILED: " + message);
         if (sentAchivements != null && sentAchivements.ContainsKey(message))
         {
-            // A failed send goes back into the cache for the next SendCachedAchivements. If the id
-            // was already cached again in the meantime, Add throws.
-            cachedAchivements.Add(message, sentAchivements[message]);
+            // A failed send goes back into the cache for the next SendCachedAchivements, unless the
+            // id was already cached again in the meantime with newer progress.
+            if (!cachedAchivements.ContainsKey(message))
+                cachedAchivements.Add(message, sentAchivements[message]);
             sentAchivements.Remove(message);
         }
     }
@@ -207,6 +208,7 @@ public class AchievementManager
             if (val >= 100)
             {
                 PostAchivement(id, name, 100.0f, val);
+                GamePlayController.Instance.PrefKeeper.SetAchValue(id, val);
                 GamePlayController.Instance.PrefKeeper.SetAchUnlocked(id);
                 PopUpPostedAchivements();
             }
@@ -1360,8 +1362,8 @@ public class AchievementManager
 
         id = "1196872";
         name = "1196872";
-        // This uses a strict greater-than-40 test, while AchPlayerLvlNrCheck posts at 40 or above.
-        if (PrefsWriter.GetValueCSPM<int>("PLAYER_LEVEL", 0) > 40)
+        // Level 40 or above, as AchPlayerLvlNrCheck posts.
+        if (PrefsWriter.GetValueCSPM<int>("PLAYER_LEVEL", 0) >= 40)
         {
             PostAchivement(id, name, PrefsWriter.GetValueCSPM<int>("PLAYER_LEVEL", 0));
         }
@@ -1369,9 +1371,9 @@ public class AchievementManager
         id = "1196932";
         name = "JackRabbit";
         int jumps = PrefsWriter.GetValue<int>(id, 0);
-        if (jumps > 500)
+        if (jumps >= 500)
         {
-            PostAchivement(id, name, 0);
+            PostAchivement(id, name, jumps);
         }
 
         postedArchivementsNames.Clear();

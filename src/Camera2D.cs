@@ -628,10 +628,10 @@ public class Camera2D: MonoBehaviour
 		Vector3 initialPositionBeforeZooming = xForm.position;
 		
 		lerpZooming = true;
-        Vector3 newPos = Vector3.one * -10000f;
+        Vector3 newPos = Vector3.one * 10000f;
         // The first phase clamps and recomputes the limits until z reaches maxZoomOutPosition.z.
         // The second eases freely toward zoomOutPoint for the time left.
-        while(initialZoomingTimer > 0f && lerpZooming && newPos.z < maxZoomOutPosition.z)
+        while(initialZoomingTimer > 0f && lerpZooming && newPos.z > maxZoomOutPosition.z)
 		{
 			newPos = Mathfx.EaseOutExpo(initialPositionBeforeZooming, zoomOutPoint.position, 1f-initialZoomingTimer / ZOOM_TIME);
 			xForm.position = new Vector3(Mathf.Clamp(newPos.x, CameraLimitLeft(), CameraLimitRight()), Mathf.Clamp(newPos.y, CameraLimitDown(), CameraLimitUp()), newPos.z);

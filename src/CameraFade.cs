@@ -59,7 +59,9 @@ public class CameraFade : MonoBehaviour
 	public void StopFading(Camera cam1)
 	{
 		wasInterupted = true;
+		StopAllCoroutines();
 		FinishFading(cam1);
+		cam1.enabled = false;
 		enabled = false;
 	}
 	

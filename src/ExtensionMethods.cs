@@ -30,7 +30,7 @@ public static class MonoBehaviourExtensions
 			
 		foreach (TextMesh tm in tms)
 		{
-			if (tm.transform.parent.GetComponent<TextMesh>() == null && tm != null)
+			if (tm != null && (tm.transform.parent == null || tm.transform.parent.GetComponent<TextMesh>() == null))
 			{
 				Language.Instance.UpdateTextMesh(tm, indexLanguage, true);
 				var tmName = tm.CleanName();

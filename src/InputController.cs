@@ -72,7 +72,7 @@ public class InputController : MonoBehaviour
 
         // The zoom area starts at the highest top edge among the four action buttons, so pinches
         // never overlap them; its width ends at the pause button's left edge.
-        float zoomRectY = Mathf.Min(new float[] { boundsLeft.y + boundsLeft.height, boundsRight.y + boundsRight.height, boundsAttack.y + boundsAttack.height, boundsJump.y + boundsJump.height });
+        float zoomRectY = Mathf.Max(new float[] { boundsLeft.y + boundsLeft.height, boundsRight.y + boundsRight.height, boundsAttack.y + boundsAttack.height, boundsJump.y + boundsJump.height });
         // Screen-space Rect with origin at the bottom-left, matching Touch.position, so height
         // reaches the top of the screen.
         boundsZoom = new Rect(0f, zoomRectY, boundsPause.x, Screen.height - zoomRectY);
@@ -295,8 +295,9 @@ public class InputController : MonoBehaviour
         int touchCount = Input.touchCount;
         bool buttonPressed = false;
 
-        // All held flags are cleared each call and rebuilt from the current touches, so lifting a
-        // finger releases its button.
+        // All held flags and the pinch are cleared each call and rebuilt from the current touches,
+        // so lifting a finger releases its button and ends the zoom.
+        zoomDistance = 0f;
         pressingLeftButton = false;
         pressingRightButton = false;
         pressingAttackButton = false;

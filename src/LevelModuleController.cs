@@ -446,6 +446,7 @@ public class LevelModuleController : MonoBehaviour {
         if (suddenDeathDanger)
         {
             GamePlayController.Instance.suppedDeathIcon.gameObject.SetActive(false);
+            StopCoroutine("PunchScaleAlert");
             suddenDeathDanger = false;
         }
     }
@@ -453,7 +454,7 @@ public class LevelModuleController : MonoBehaviour {
     IEnumerator PunchScaleAlert()
     {
         Transform iconTrans = GamePlayController.Instance.suppedDeathIcon;
-        // The loop ends on its own once the icon is hidden, so stopping needs only deactivation.
+        // Stopping the alert stops this loop; it also ends on its own once the icon is hidden.
         while (iconTrans.gameObject.activeInHierarchy)
         {
             iconTrans.gameObject.PunchScale(new Vector3(0.2f, 0.2f, 0), 0.5f, 0);

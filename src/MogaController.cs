@@ -131,6 +131,12 @@ public class MogaController : MonoBehaviour {
 			_instance = this;
 			_instance.onResume();
 		}
+		else if(_instance != this)
+		{
+			// The scene brought its own; the one kept across scenes stays the only one.
+			Destroy(gameObject);
+			return;
+		}
 		
 		DontDestroyOnLoad(this);
 	}
@@ -149,6 +155,8 @@ public class MogaController : MonoBehaviour {
     void OnDestroy()
     {
 		DebugMuffin.LogBari("destroying");
+		if (_instance != this)
+			return;
 		
         if (_instance != null)
         {
@@ -206,6 +214,8 @@ public class MogaController : MonoBehaviour {
 	public void setListener(AndroidJavaObject listener, AndroidJavaObject handler) {
 		IntPtr method = AndroidJNI.GetMethodID(mController.GetRawClass(), "setListener", "(Lcom/bda/controller/ControllerListener;Landroid/os/Handler;)V");	
 		object[] jParams = new object[] { listener, handler };
-		AndroidJNI.CallVoidMethod(mController.GetRawObject(), method, AndroidJNIHelper.CreateJNIArgArray(jParams));
+		jvalue[] jArgs = AndroidJNIHelper.CreateJNIArgArray(jParams);
+		AndroidJNI.CallVoidMethod(mController.GetRawObject(), method, jArgs);
+		AndroidJNIHelper.DeleteJNIArgArray(jParams, jArgs);
 	}
 }

@@ -192,12 +192,12 @@ public class SinglePlayerBeanstalk : SinglePlayer
         // The stored high score is an int, so the float height is compared against a whole number.
         float currentHighScore = prefsKeeper.GetValueCSPM<int>(key, 0);
         
-        if (height > currentHighScore)
+        if (Mathf.FloorToInt(height) > currentHighScore)
         {
             currentHighScore = height;
 
-            // The score is floored before it is posted and saved. For example, a height of 12.7 is
-            // stored as 12, and a later run reaching 12.3 still counts as a new high score.
+            // The score is floored before it is compared, posted and saved. For example, a height of
+            // 12.7 is stored as 12, and a later run reaching 12.3 is no new high score.
             int scoreInt = Mathf.FloorToInt(height);
             Achievements.PostLeaderboardResult(Achievements.Leaderboard.TotalMuffinsOnLevelBeanstalk, scoreInt, false);
             prefsKeeper.SetValueCSPM<int>(key, scoreInt);

@@ -62,7 +62,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void CameraFadeStopFadingLeavesBothCamerasOn()
+		public void CameraFadeStopFadingEndsTheFadeAndANewOneRunsItsFullTime()
 		{
 			CameraFade fade = Make<CameraFade>("CameraFade");
 			Camera first = new GameObject("First").AddComponent<Camera>();
@@ -70,10 +70,18 @@ namespace Tests
 			fade.CrossFade(first, second, 1f);
 			Seconds(0.2f);
 			fade.StopFading(first);
-			Seconds(1.5f);
-			Assert.True(first.enabled && second.enabled);
+			Assert.False(first.enabled);
+			Assert.True(second.enabled);
 			Assert.False(fade.enabled);
 			Assert.Null(first.targetTexture);
+			// The stopped fade neither speeds up nor ends the next one.
+			fade.CrossFade(first, second, 1f);
+			Seconds(0.7f);
+			Assert.True(first.enabled && fade.enabled);
+			Assert.NotNull(first.targetTexture);
+			Seconds(0.5f);
+			Assert.False(first.enabled);
+			NoErrors();
 		}
 
 		[Fact]

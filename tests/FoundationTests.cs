@@ -58,8 +58,12 @@ namespace Tests
 
 			menu.AddNewTextMeshesToLanguageUpdates();
 			Assert.Equal("Sound", sound.text);
+			// A text that is a root object of its own.
+			TextMesh music = new GameObject("MUSIC").AddComponent<TextMesh>();
+			music.gameObject.AddNewTextMeshesToLanguageUpdates();
 			language.LoadLanguage(SystemLanguage.German);
 			Assert.Equal("Ton", sound.text);
+			Assert.Equal("Musik", music.text);
 			Assert.Equal(SystemLanguage.English, previous);
 			Assert.Equal("Title", title.text);
 			Assert.Equal("Kills", language.GetText("KILLS"));

@@ -77,6 +77,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void APinchZoomsOnlyWhileBothFingersMove()
+		{
+			Play(3);
+			float z = camera.transform.position.z;
+			// Two fingers above the buttons move closer together: the camera zooms out.
+			Input.SetTouches(new Touch(0, new Vector2(300f, 650f), new Vector2(10f, 0f), TouchPhase.Moved), new Touch(1, new Vector2(500f, 650f), new Vector2(-10f, 0f), TouchPhase.Moved));
+			Engine.RunFrame();
+			float zoomed = camera.transform.position.z;
+			Assert.True(zoomed < z, zoomed + " " + z);
+			// One finger lifted: the zoom stops.
+			Input.SetTouches(new Touch(0, new Vector2(300f, 650f), Vector2.zero, TouchPhase.Stationary));
+			Engine.RunFrames(5);
+			Assert.Equal(zoomed, camera.transform.position.z, 3);
+			NoErrors();
+		}
+
+		[Fact]
 		public void TheLayoutIsThePhonesTheTabletsOrThePlayersOwn()
 		{
 			Play(2);

@@ -150,6 +150,10 @@ namespace UnityEngine
 		{
 			return new jvalue[args.Length];
 		}
+
+		public static void DeleteJNIArgArray(object[] args, jvalue[] jniArgs)
+		{
+		}
 	}
 
 	public sealed class AssetBundle : Object
