@@ -57,19 +57,21 @@ public class LanBroadcastService : MonoBehaviour {
 	
 	void BeginAsyncReceive()
 	{
-        objUDPClient.BeginReceive(new AsyncCallback(EndAsyncReceive), null);
+        objUDPClient.BeginReceive(new AsyncCallback(EndAsyncReceive), objUDPClient);
 	}
 
 	void EndAsyncReceive(IAsyncResult objResult)
 	{
 		// Runs on a pool thread: stopping the search closes the client under it, and an exception
-		// escaping here would end the program.
+		// escaping here would end the program. A client that a stop or a new session replaced ends
+		// its own loop here.
+		UdpClient objClient = (UdpClient)objResult.AsyncState;
 		try
 		{
-        if (objUDPClient != null)
+        if (objClient == objUDPClient)
         {
             IPEndPoint objIPEndPoint = new IPEndPoint(IPAddress.Any, 0);
-            byte[] byteResult = objUDPClient.EndReceive(objResult, ref objIPEndPoint);
+            byte[] byteResult = objClient.EndReceive(objResult, ref objIPEndPoint);
             if (byteResult.Length > 0 && !objIPEndPoint.Address.ToString().Equals(thisMachineIP))
             {
                 string strResult = Encoding.Unicode.GetString(byteResult);
@@ -78,7 +80,7 @@ public class LanBroadcastService : MonoBehaviour {
             }
         }
 
-		if (currentState == enuState.Searching)
+		if (currentState == enuState.Searching && objClient == objUDPClient)
 			BeginAsyncReceive();
 		}
 		catch (Exception e)

@@ -599,7 +599,8 @@ public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurcha
 	private bool CacheLevelsAssetBundles()
 	{
 		LoadAssetBundles.Download = WWW.LoadFromCacheOrDownload("http://www.zenvavo.com/assetbundles/MKCompiledScenes_u_3_5_3.unity3d", 13);
-		if(!Caching.IsVersionCached("http://www.zenvavo.com/assetbundles/MKCompiledScenes_u_3_5_3.unity3d", 13))
+		// A cached bundle still loads in the background: until it is done, the loader waits for it.
+		if(!Caching.IsVersionCached("http://www.zenvavo.com/assetbundles/MKCompiledScenes_u_3_5_3.unity3d", 13) || !LoadAssetBundles.Download.isDone)
 		{
 			if(assetLoader)
 			{
@@ -647,9 +648,9 @@ public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurcha
 		checkmarkSoundFx			= (MeshRenderer)buttonSoundToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
 		checkmarkMusic				= (MeshRenderer)buttonMusicToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
 		checkmarkVoiceFx			= (MeshRenderer)buttonVfxToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-		checkmarkJoystickUp			= (MeshRenderer)buttonJoystickUpToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-		checkmarkJoystickUpMac		= (MeshRenderer)buttonJoystickUpToggleMac.transform.GetChild(0).GetComponent<MeshRenderer>();
-		checkmarkBluetoothArcade	= (MeshRenderer)buttonBluetoothToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+		if(buttonJoystickUpToggle) checkmarkJoystickUp		= (MeshRenderer)buttonJoystickUpToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+		if(buttonJoystickUpToggleMac) checkmarkJoystickUpMac	= (MeshRenderer)buttonJoystickUpToggleMac.transform.GetChild(0).GetComponent<MeshRenderer>();
+		if(buttonBluetoothToggle) checkmarkBluetoothArcade	= (MeshRenderer)buttonBluetoothToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
 	}
 	
 	private void Start()
@@ -673,7 +674,7 @@ public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurcha
 
 			}
 		}
-		else
+		else if(buttonMoreGames)
 		{
 			Destroy(buttonMoreGames.gameObject);
 		}

@@ -203,9 +203,8 @@ public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurcha
 	public void ScrollListIndexChangedGC(string data)
 	{
 		string[] strings = StringUtils.GetStringParamsFromString(data);
-		// float.Parse and int.Parse use the current culture and throw on malformed input, so both
-		// peers must format numbers the same way.
-		receivedScrollPos = float.Parse(strings[0]);
+		// The sender writes the numbers in the invariant culture; Parse throws on malformed input.
+		receivedScrollPos = float.Parse(strings[0], System.Globalization.CultureInfo.InvariantCulture);
 		int index = int.Parse(strings[1]);
 
 		if(otherPlayerLevelRenderer == null)

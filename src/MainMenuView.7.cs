@@ -386,10 +386,10 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
 			yield return new WaitForSeconds(HOST_LIST_REFRESH_RATE);
 			TestGCWithRPC.Instance.SendMessageToAllPeersWithString("SendDevicePerformanceGC", ((int) ConditionalCompile.DevicePerformanceRank).ToString(), true);
 		}
-        TestGCWithRPC.Instance.SendMessageToAllPeersWithString("DecideWhoIsServerGC", connectionTime.ToString(), true);
+        TestGCWithRPC.Instance.SendMessageToAllPeersWithString("DecideWhoIsServerGC", connectionTime.ToString(System.Globalization.CultureInfo.InvariantCulture), true);
         while(!serverDecided) {
             yield return new WaitForSeconds(HOST_LIST_REFRESH_RATE);
-            TestGCWithRPC.Instance.SendMessageToAllPeersWithString("DecideWhoIsServerGC", connectionTime.ToString(), true);
+            TestGCWithRPC.Instance.SendMessageToAllPeersWithString("DecideWhoIsServerGC", connectionTime.ToString(System.Globalization.CultureInfo.InvariantCulture), true);
         }
 		StopCoroutine("PrepareToEnterLevelSelectGC");
 		StartCoroutine("PrepareToEnterLevelSelectGC");
@@ -406,7 +406,7 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
 	}
 	
 	public void DecideWhoIsServerGC(string date) {
-		double otherConnectionTime = double.Parse(date);
+		double otherConnectionTime = double.Parse(date, System.Globalization.CultureInfo.InvariantCulture);
 		if((int) ConditionalCompile.DevicePerformanceRank > otherDevicePerformance) {
 			IsOnlineMultiPlayerServer = false;
 		}
@@ -414,7 +414,7 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
             IsOnlineMultiPlayerServer = false;
         }
         
-        TestGCWithRPC.Instance.SendMessageToAllPeersWithString("DecidedWhoIsServerGC", connectionTime.ToString(), true);
+        TestGCWithRPC.Instance.SendMessageToAllPeersWithString("DecidedWhoIsServerGC", connectionTime.ToString(System.Globalization.CultureInfo.InvariantCulture), true);
 	}
     
     public void DecidedWhoIsServerGC(string s) {

@@ -35,8 +35,9 @@ public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurcha
 			bool removedOldItem = false;
 			if (receivedCount != hostInfoMessagesReceived.Count) {
 				receivedCount = hostInfoMessagesReceived.Count;
-				// Hosts beyond the pool size are not shown; buttons past the count keep their old
-				// state.
+				// Hosts beyond the pool size are not shown; buttons past the count are hidden.
+				for (int i = receivedCount; i < aHostArray.Items.Count; i++)
+					aHostArray.Items [i].gameObject.SetActive (false);
 				for (int i = 0; i < Mathf.Min (receivedCount, aHostArray.Items.Count); i++) {
 					aHostArray.Items [i].gameObject.SetActive (true);
 					aHostArray.Items [i].HostInfoProperty = hostInfoMessagesReceived [i];

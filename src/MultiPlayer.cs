@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// What the two multiplayer families share (on the LAN: MultiPlayerVersus; online: MultiPlayerGC).
@@ -512,7 +513,7 @@ public abstract class MultiPlayer : GamePlayHandler
 			string state = "";
 			for (int i = 0; i < enemies.Length; i++)
 				if (enemies[i].gameObject.activeSelf)
-					state += i + ":" + enemies[i].Position.x + ":" + enemies[i].Position.y + ":" + enemies[i].MovementDirectionSign + ";";
+					state += i + ":" + enemies[i].Position.x.ToString(CultureInfo.InvariantCulture) + ":" + enemies[i].Position.y.ToString(CultureInfo.InvariantCulture) + ":" + enemies[i].MovementDirectionSign + ";";
 			Tell("SetEnemies", state);
 			yield return new WaitForSeconds(SYNC_TIME);
 		}
@@ -541,7 +542,7 @@ public abstract class MultiPlayer : GamePlayHandler
 				Tell("EnemyKilled", i);
 				continue;
 			}
-			Vector3 p = new Vector3(float.Parse(f[1]), float.Parse(f[2]));
+			Vector3 p = new Vector3(float.Parse(f[1], CultureInfo.InvariantCulture), float.Parse(f[2], CultureInfo.InvariantCulture));
 			if (!enemy.gameObject.activeSelf)
 				enemy.Spawn(p, false);
 			enemyShown[i] = true;

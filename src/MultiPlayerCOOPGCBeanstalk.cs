@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 {
@@ -22,7 +23,7 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 	{
 		string[] stringParamsFromBytes = StringUtils.GetStringParamsFromBytes(bytes);
 		// Three floats, x y z, as sent by OnPlayerTouchedMuffin.
-		this.ReviveDeadPlayerRPC(float.Parse(stringParamsFromBytes[0]), float.Parse(stringParamsFromBytes[1]), float.Parse(stringParamsFromBytes[2]));
+		this.ReviveDeadPlayerRPC(float.Parse(stringParamsFromBytes[0], CultureInfo.InvariantCulture), float.Parse(stringParamsFromBytes[1], CultureInfo.InvariantCulture), float.Parse(stringParamsFromBytes[2], CultureInfo.InvariantCulture));
 	}
 
 	public void ConfigureMuffinsGC(byte[] bytes)
@@ -35,7 +36,7 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 		string[] stringParamsFromBytes = StringUtils.GetStringParamsFromBytes(bytes);
 		// The order of the eight parameters must match the object array built in
 		// PlayerTouchedMuffin: player, muffin, x, y, z, new muffin, character, spawn point.
-		this.PlayerTouchedMuffinRPC(int.Parse(stringParamsFromBytes[0]), int.Parse(stringParamsFromBytes[1]), float.Parse(stringParamsFromBytes[2]), float.Parse(stringParamsFromBytes[3]), float.Parse(stringParamsFromBytes[4]), int.Parse(stringParamsFromBytes[5]), int.Parse(stringParamsFromBytes[6]), int.Parse(stringParamsFromBytes[7]));
+		this.PlayerTouchedMuffinRPC(int.Parse(stringParamsFromBytes[0]), int.Parse(stringParamsFromBytes[1]), float.Parse(stringParamsFromBytes[2], CultureInfo.InvariantCulture), float.Parse(stringParamsFromBytes[3], CultureInfo.InvariantCulture), float.Parse(stringParamsFromBytes[4], CultureInfo.InvariantCulture), int.Parse(stringParamsFromBytes[5]), int.Parse(stringParamsFromBytes[6]), int.Parse(stringParamsFromBytes[7]));
 	}
 
 	[RPC]

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Two players online (the server is player 0): every message goes through the peer message
@@ -311,13 +312,13 @@ public class MultiPlayerGC : MultiPlayer
 	public void SpawnMuffinGC(byte[] bytes)
 	{
 		string[] p = Params(bytes);
-		SpawnMuffinRPC(int.Parse(p[0]), int.Parse(p[1]), float.Parse(p[2]), float.Parse(p[3]), float.Parse(p[4]), int.Parse(p[5]));
+		SpawnMuffinRPC(int.Parse(p[0]), int.Parse(p[1]), float.Parse(p[2], CultureInfo.InvariantCulture), float.Parse(p[3], CultureInfo.InvariantCulture), float.Parse(p[4], CultureInfo.InvariantCulture), int.Parse(p[5]));
 	}
 
 	public virtual void PlayerTouchedMuffinGC(byte[] bytes)
 	{
 		string[] p = Params(bytes);
-		PlayerTouchedMuffinRPC(int.Parse(p[0]), int.Parse(p[1]), float.Parse(p[2]), float.Parse(p[3]), float.Parse(p[4]), int.Parse(p[5]), int.Parse(p[6]), int.Parse(p[7]), int.Parse(p[8]));
+		PlayerTouchedMuffinRPC(int.Parse(p[0]), int.Parse(p[1]), float.Parse(p[2], CultureInfo.InvariantCulture), float.Parse(p[3], CultureInfo.InvariantCulture), float.Parse(p[4], CultureInfo.InvariantCulture), int.Parse(p[5]), int.Parse(p[6]), int.Parse(p[7]), int.Parse(p[8]));
 	}
 
 	protected virtual void SetScoreRPC(int aPlayerID, int aScore)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Versus mode where both players climb and the round goes to whoever reached the greater height.
@@ -24,7 +25,7 @@ public class MultiPlayerGCBeanstalk : MultiPlayerGC {
 
 	public void SetRemoteHeightGC(byte[] bytes) {
 		string[] strHeight = StringUtils.GetStringParamsFromBytes(bytes);
-		SetRemoteHeightRPC(float.Parse(strHeight[0]));
+		SetRemoteHeightRPC(float.Parse(strHeight[0], CultureInfo.InvariantCulture));
 	}
 	
 	public override void SpawnLevelModule() {
@@ -61,7 +62,7 @@ public class MultiPlayerGCBeanstalk : MultiPlayerGC {
 	{
 
 		if(aPC.IsLocal) {
-			TestGCWithRPC.Instance.SendMessageToAllPeersWithBytes("PlayerDiedBSGC", StringUtils.GetBytesFromParams(aPC.PlayerID.ToString(), heightReachedPerPlayer[aPC].ToString()));
+			TestGCWithRPC.Instance.SendMessageToAllPeersWithBytes("PlayerDiedBSGC", StringUtils.GetBytesFromParams(aPC.PlayerID, heightReachedPerPlayer[aPC]));
 
 			PlayerDiedBSRPC(aPC.PlayerID, heightReachedPerPlayer[aPC]);
 		}
@@ -70,7 +71,7 @@ public class MultiPlayerGCBeanstalk : MultiPlayerGC {
 	
 	public void PlayerDiedBSGC( byte[] bytes ) {
 		string[] playerID_height =  StringUtils.GetStringParamsFromBytes(bytes);
-		PlayerDiedBSRPC(int.Parse(playerID_height[0]),float.Parse(playerID_height[1]) );
+		PlayerDiedBSRPC(int.Parse(playerID_height[0]),float.Parse(playerID_height[1], CultureInfo.InvariantCulture) );
 	}
 	
 	[RPC]
@@ -133,6 +134,8 @@ public class MultiPlayerGCBeanstalk : MultiPlayerGC {
 	}
 	
 	protected override void ShowDeathScreen() {
+		// The round ends here, so a later message from the peer does not end it again.
+		waitingForOtherToFinish = false;
 		gc.currCamera.EnterPauseMenu(true);
 		gc.currCamera.TargetTransform = gc.playerController.transform;
 		base.ShowDeathScreen();
@@ -151,6 +154,7 @@ public class MultiPlayerGCBeanstalk : MultiPlayerGC {
 		// Only the side whose local player died first is waiting. Otherwise the message is
 		// ignored, so the death screen is not entered twice.
 		if(waitingForOtherToFinish) {
+			waitingForOtherToFinish = false;
 			PlayerController pc = RemotePlayerController;
 			loadedPlayers.Remove(pc);
 			
@@ -440,7 +444,7 @@ public class MultiPlayerGCBeanstalk : MultiPlayerGC {
 								if(pc.IsLocal) {
 									// Only the local owner sends its height, so the peer hears
 									// about the winning height once, not once from each side.
-									TestGCWithRPC.Instance.SendMessageToAllPeersWithBytes("SetRemoteHeightGC", StringUtils.GetBytesFromString(heightReachedPerPlayer[pc].ToString()));
+									TestGCWithRPC.Instance.SendMessageToAllPeersWithBytes("SetRemoteHeightGC", StringUtils.GetBytesFromParams(heightReachedPerPlayer[pc]));
 									DebugMuffin.LogSelneren("Deactivating player because it reached higher than the other dead player");
 								}
 								//more than a player has died, so this one the last remaining, but i didnt call the function, deactivate it

@@ -13,6 +13,8 @@ public class NetworkEnemySync : MonoBehaviour
 	EnemyModel enemyModel;
 	
 	bool lerp;
+	// Set by the first state that comes in; until then the enemy stays as it is.
+	bool received;
 	
 	bool flying;
 	
@@ -25,6 +27,7 @@ public class NetworkEnemySync : MonoBehaviour
 	
 	void OnEnable()
 	{
+		received = false;
 		StopCoroutine("LerpTimer");
 		StartCoroutine("LerpTimer");
 	}
@@ -54,11 +57,14 @@ public class NetworkEnemySync : MonoBehaviour
 			stream.Serialize(ref positionReceived.x);
 			stream.Serialize(ref positionReceived.y);
 			stream.Serialize(ref directionReceived);
+			received = true;
 		}
 	}
 
 	void Update()
 	{
+		if(!received)
+			return;
 		if(lerp)
 		{
 			enemyModel.Position = Vector2.Lerp(enemyModel.Position, positionReceived, Time.deltaTime*5);

@@ -52,6 +52,10 @@ public class NetworkEnemySyncGC : MonoBehaviour
 			{
 				yield return new WaitForSeconds(0.05f);
 			}
+			else
+			{
+				yield return null;
+			}
 		}
 	}
 	

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// NetworkPlayerSync online: the other copy's position comes through the peer message bridge
@@ -13,6 +14,6 @@ public class NetworkPlayerSyncGC : NetworkPlayerSync
 	public void SyncPlayerGC(byte[] bytes)
 	{
 		string[] p = StringUtils.GetStringParamsFromBytes(bytes);
-		SyncPlayerRPC(float.Parse(p[0]), float.Parse(p[1]), int.Parse(p[2]));
+		SyncPlayerRPC(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture), int.Parse(p[2]));
 	}
 }

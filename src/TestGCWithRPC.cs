@@ -22,7 +22,7 @@ public class TestGCWithRPC : MonoBehaviour
 
     void Awake()
     {
-		if(singleInstance != null)
+		if(singleInstance != null && singleInstance != this)
 		{
             DebugMuffin.Log("Found existing TestGCWithRPC.  Commiting suicide to avoid multiple instances.");
             Destroy(gameObject);

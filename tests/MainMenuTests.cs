@@ -43,6 +43,10 @@ namespace Tests
 			Assert.Equal(2, PrefsWriter.GetValue("LevelToLoad", 0));
 			Assert.Equal(Scenes.GamePlay, Application.loadedLevelName);
 			Assert.False(PrefsWriter.GetValue("FIRST_TIME_RUNNING_GAME", true));
+			// Back in the menu, the pad's controller kept from the first menu stays the only one.
+			Engine.LoadLevelNow(Scenes.MainMenu, false);
+			Engine.RunFrames(2);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(MogaController)));
 		}
 
 		[Fact]
@@ -352,6 +356,7 @@ namespace Tests
 					// The host stops announcing once the first client is in.
 					first = Process.Start(new ProcessStartInfo("dotnet", "Peer.dll 25000") { WorkingDirectory = AppContext.BaseDirectory });
 					Until(() => Shown().Contains("Searching for games"));
+					Assert.False(OnScreen("hostButton0"));
 					Click("buttonManualConnect");
 					MainMenuView.Instance.textFieldIp.Text = "127.0.0.1";
 					Click("buttonManualConnectEstablishConnection");

@@ -280,6 +280,55 @@ namespace Tests
 			Assert.Equal(0, ((System.Collections.Generic.Dictionary<PlayerController, int>)Member(h, "versusWins"))[other]);
 		}
 
+		// Online, this copy in a locale with a decimal comma: this player dies first and waits, the
+		// other copy's death (its height written as the peers write numbers) ends the round, and its
+		// word that the round is over does not end it again.
+		[Fact]
+		public void OnlineVersusReadsTheOthersHeightInAnyLocaleAndEndsTheRoundOnce()
+		{
+			Make<TestGCWithRPC>("TestGCWithRPC");
+			PrefsWriter.SetValue("LevelToLoad", 10);
+			PrefsWriter.PlayMode = PlayMode.MultiplayerVSOnline;
+			Engine.LoadLevelNow(Scenes.GamePlay, false);
+			Engine.RunFrames(3);
+			GamePlayHandler h = GamePlayController.Handler;
+			Member(h, "OtherPlayerHasLoadedAckGC", new byte[1]);
+			Engine.RunFrames(3);
+			PlayerController other = (PlayerController)Member(h, "RemotePlayerController");
+			System.Collections.Generic.Dictionary<PlayerController, float> heights = (System.Collections.Generic.Dictionary<PlayerController, float>)Member(h, "heightReachedPerPlayer");
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				Member(h, "PlayerDiedBSRPC", Local.PlayerID, 2f);
+				Assert.True((bool)Member(h, "waitingForOtherToFinish"));
+				Member(h, "PlayerDiedBSGC", System.Text.Encoding.UTF8.GetBytes(other.PlayerID + ",1.5"));
+				Assert.Equal(1.5f, heights[other]);
+				Member(h, "ForceEnterDeathScreenGC", new byte[1]);
+				Assert.Equal(2, (int)Member(h, "deadPlayers"));
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+		}
+
+		// The client's enemies follow the server's state; before any has come in they keep their way.
+		[Fact]
+		public void AClientsEnemyWaitsForTheServersState()
+		{
+			PrefsWriter.SetValue("LevelToLoad", 2);
+			PrefsWriter.PlayMode = PlayMode.MultiplayerVSLocal;
+			Engine.LoadLevelNow(Scenes.GamePlay, false);
+			Engine.RunFrames(3);
+			EnemyModel enemy = System.Linq.Enumerable.First(Engine.LiveObjects(), go => go.GetComponent<EnemyModel>() != null).GetComponent<EnemyModel>();
+			enemy.Spawn(new Vector3(-7f, 1f, 0f), false);
+			Engine.RunFrames(15);
+			Assert.True(enemy.GetComponent<NetworkEnemySync>().enabled);
+			Assert.Equal(1, enemy.MovementDirectionSign);
+			Assert.True(enemy.Position.x > -7f);
+		}
+
 		[Fact]
 		public void SuddenDeathWarnsThePlayerLeftBelow()
 		{
