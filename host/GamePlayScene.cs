@@ -11,7 +11,7 @@ namespace Host
 	/// </summary>
 	public static class GamePlayScene
 	{
-		const int GroundLayer = 8, EnemyLayer = 9, PlayerLayer = 10, MuffinLayer = 13, WeaponLayer = 23;
+		const int GroundLayer = PlayerController.GROUND_LAYER, EnemyLayer = 9, PlayerLayer = 10, MuffinLayer = 13, WeaponLayer = 23;
 		const int LavaPit = 9, Beanstalk = 10;
 		// The player's collider: its centre stands 0.5915878 above the ground.
 		const float PlayerHeight = 1.1831756f;

@@ -47,7 +47,7 @@ namespace Host
 		static readonly string[] Toggles = { "buttonSoundToggle", "SOUND", "buttonMusicToggle", "MUSIC", "buttonVfxToggle", "VOICEFX", "buttonJoystickUpToggle", null, "buttonJoystickUpToggleMac", null, "buttonBluetoothToggle", "BLUETOOTH" };
 		// The gameplay controls that the button layout editor moves (CustomGUILayout reads them).
 		internal static readonly string[] Controls = { "arrowLeft", "arrowRight", "attackButton", "jumpButton", "perkButton", "pauseButton", "rageMeter" };
-		const int Levels = 9;
+		const int Levels = Prefs.LEVELS_COUNT;
 
 		public static void Build()
 		{

@@ -189,7 +189,7 @@ namespace Tests
 			GameObject shot = Faller("Shot", 23, pit + Vector3.right * 4f, typeof(BaseWeapon));
 			GameObject ice = Faller("Ice", 25, pit + Vector3.right * 8f, typeof(IceCube));
 			GameObject rock = Faller("Rock", 0, pit + Vector3.left * 4f);
-			GameObject ground = Faller("Ground", 8, pit + Vector3.left * 8f);
+			GameObject ground = Faller("Ground", PlayerController.GROUND_LAYER, pit + Vector3.left * 8f);
 			Engine.RunFrames(2);
 
 			Assert.True(enemy.gameObject.activeSelf);

@@ -251,7 +251,6 @@ namespace Tests
 		{
 			GamePlayHandler h = StartTheBeanstalk(PlayMode.MultiplayerVSLocal);
 			PlayerController other = (PlayerController)Member(h, "RemotePlayerController");
-			System.Collections.Generic.Dictionary<PlayerController, float> heights = (System.Collections.Generic.Dictionary<PlayerController, float>)Member(h, "heightReachedPerPlayer");
 			// The other dies higher: this player has to pass that height, and wins once it does.
 			Local.HadFirstJumped = true;
 			Member(h, "PlayerDiedBSRPC", 1, 3f);

@@ -270,7 +270,7 @@ namespace Tests
 			EnemyModel small = ((LevelSetUp)Object.FindObjectOfType(typeof(LevelSetUp))).smallEnemiesPool.GetChild(0).GetComponent<EnemyModel>();
 			small.OnHit(new WeaponTable.AttackInfo(1000f, player, 1, PlayerType.CharacterType.Knight));
 			FallIntoThePit();
-			Assert.Equal(1, Saved("KilledBy_" + (MonsterType)0));
+			Assert.Equal(1, Saved("KilledBy_" + MonsterType.Monster0));
 			Assert.Equal(1, Saved("deadManWalking_Knight"));
 			Assert.Equal(1, Saved("KillerOnTheRoad_Knight"));
 			Assert.Equal(1, Saved("UserUsed_Knight"));
@@ -279,7 +279,7 @@ namespace Tests
 			Restart();
 			player.SetPosition(new Vector3(0f, -6f, 0f));
 			Seconds(1f);
-			Assert.Equal(1, Saved("KilledBy_" + (MonsterType)0));
+			Assert.Equal(1, Saved("KilledBy_" + MonsterType.Monster0));
 			Assert.Equal(2, Saved("deadManWalking_Knight"));
 			NoErrors();
 		}

@@ -180,22 +180,22 @@ namespace UnityEngine
 					Finish(co);
 					return;
 				}
-				object y = co.routine.Current;
+				object yielded = co.routine.Current;
 				co.resumeAfterFrame = Time.frameCount;
 				co.waitingFor = null;
-				if (y is WaitForSeconds)
+				if (yielded is WaitForSeconds)
 				{
 					co.wait = Seconds;
-					co.resumeAtTime = Time.time + ((WaitForSeconds)y).seconds;
+					co.resumeAtTime = Time.time + ((WaitForSeconds)yielded).seconds;
 				}
-				else if (y is WaitForEndOfFrame)
+				else if (yielded is WaitForEndOfFrame)
 					co.wait = EndOfFrame;
-				else if (y is WaitForFixedUpdate)
+				else if (yielded is WaitForFixedUpdate)
 					co.wait = AfterFixedUpdate;
-				else if (y is Coroutine && !((Coroutine)y).done)
+				else if (yielded is Coroutine && !((Coroutine)yielded).done)
 				{
 					co.wait = Nested;
-					co.waitingFor = (Coroutine)y;
+					co.waitingFor = (Coroutine)yielded;
 					co.waitingFor.parent = co;
 				}
 				else

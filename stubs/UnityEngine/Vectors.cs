@@ -146,11 +146,11 @@ namespace UnityEngine
 
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
 		{
-			Vector3 a = target - current;
-			float m = a.magnitude;
+			Vector3 toTarget = target - current;
+			float m = toTarget.magnitude;
 			if (m <= maxDistanceDelta || m == 0f)
 				return target;
-			return current + a / m * maxDistanceDelta;
+			return current + toTarget / m * maxDistanceDelta;
 		}
 
 		public static Vector3 Scale(Vector3 a, Vector3 b)
