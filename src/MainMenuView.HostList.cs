@@ -50,10 +50,9 @@ public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurcha
 			// because the list cannot change during enumeration.
 			while ((!removedOldItem) && (hostInfoMessagesReceived.Count > 0)) {
 				foreach (var item in hostInfoMessagesReceived) {
-					DateTime tempTime = DateTime.Now;
-					TimeSpan tempSpan = tempTime - item.messageReceivedTime;
+					TimeSpan timeSpanSinceReceived = DateTime.Now - item.messageReceivedTime;
 					// A host is stale once 0.9 seconds pass without a new announcement.
-					if (tempSpan.TotalSeconds > 0.9f) {
+					if (timeSpanSinceReceived.TotalSeconds > 0.9f) {
 						hostInfoMessagesReceived.Remove (item);
 						break;
 					}

@@ -221,16 +221,16 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
             if(!mustPollHostList) break;
 
             List<HostInfo> outDatedInfoMsgReceived = new List<HostInfo>();
-            List<HostInfo> tmp = new List<HostInfo>();
+            List<HostInfo> recentInfoMsgReceived = new List<HostInfo>();
             for( int i = 0; i < hostInfoMessagesReceived.Count; ++i ) {
                 TimeSpan timeSpanSinceReceived = DateTime.Now - hostInfoMessagesReceived[i].messageReceivedTime;
                 if(timeSpanSinceReceived.TotalMilliseconds > HOST_LIST_REFRESH_RATE * 1000) {
                     outDatedInfoMsgReceived.Add( hostInfoMessagesReceived[i] );
                 }
-                else tmp.Add(hostInfoMessagesReceived[i]);
+                else recentInfoMsgReceived.Add(hostInfoMessagesReceived[i]);
             }
 
-            hostInfoMessagesReceived = tmp;
+            hostInfoMessagesReceived = recentInfoMsgReceived;
 
             aHostArray.DeactivateChildren();
             if( hostInfoMessagesReceived.Count == 0 ) {
@@ -241,7 +241,7 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
             }
             for( int i = 0; i < hostInfoMessagesReceived.Count; ++i ) {
                 string message = hostInfoMessagesReceived[ i ].serverName;
-                HostButton aHostButton = aHostArray.GetPooledObject(true) as HostButton;
+                HostButton aHostButton = aHostArray.GetPooledObject(true);
                 aHostButton.SetMessage( message );
                 aHostButton.Clear();
                 aHostButton.serverIP = hostInfoMessagesReceived[ i ].serverIP;
@@ -261,11 +261,11 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
         float connectionTimedOutTimer = 0; 
 		while( serverConnectedToInfo.notSet ) {
             connectionTimedOutTimer += Time.deltaTime;
-            if(connectionTimedOutTimer > 4f) { MultiplayerDisconnect(); break;}
+            if(connectionTimedOutTimer > CONNECTION_TIMEOUT_LIMIT) { MultiplayerDisconnect(); break;}
 			yield return null;
 		}
         
-        if(connectionTimedOutTimer < 4f) {
+        if(connectionTimedOutTimer < CONNECTION_TIMEOUT_LIMIT) {
             OnSuccessfullyConnectedToServer();
         }
         else {
@@ -498,8 +498,7 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
         serverDecided = false;
         otherDevicePerformance = -1;
         sentDevicePerformance = false;
-        TimeSpan t = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0);
-        connectionTime = t.TotalMilliseconds;
+        connectionTime = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds;
 		IsOnlineMultiPlayerServer = true;
 		StartCoroutine(DecideWhoIsServer());
 	}

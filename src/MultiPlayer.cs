@@ -530,8 +530,8 @@ public abstract class MultiPlayer : GamePlayHandler
 		bool[] listed = new bool[enemies.Length];
 		foreach (string entry in state.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
 		{
-			string[] f = entry.Split(':');
-			int i = int.Parse(f[0]);
+			string[] fields = entry.Split(':');
+			int i = int.Parse(fields[0]);
 			EnemyModel enemy = enemies[i];
 			listed[i] = true;
 			if (enemyKilled[i])
@@ -542,7 +542,7 @@ public abstract class MultiPlayer : GamePlayHandler
 				Tell("EnemyKilled", i);
 				continue;
 			}
-			Vector3 p = new Vector3(float.Parse(f[1], CultureInfo.InvariantCulture), float.Parse(f[2], CultureInfo.InvariantCulture));
+			Vector3 p = new Vector3(float.Parse(fields[1], CultureInfo.InvariantCulture), float.Parse(fields[2], CultureInfo.InvariantCulture));
 			if (!enemy.gameObject.activeSelf)
 				enemy.Spawn(p, false);
 			enemyShown[i] = true;
@@ -550,7 +550,7 @@ public abstract class MultiPlayer : GamePlayHandler
 			if (!sync || !sync.enabled)
 			{
 				enemy.Position = p;
-				enemy.ChangeDirectionLocal(int.Parse(f[3]));
+				enemy.ChangeDirectionLocal(int.Parse(fields[3]));
 			}
 		}
 		for (int i = 0; i < enemies.Length; i++)

@@ -139,7 +139,7 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 			this.muffinsGathered++;
 			this.gc.inGameMuffinIcon.PunchScale(Vector3.one * 0.06f, 1f, 0f, true);
 		}
-		this.LocalPlayerWithIDCollectedMuffin(this.inst.GetMuffinTypeForPlayerController(playerController), newMID, x, y, z, (int)muffinForPlayerController.PoolIndex, playerController.PlayerID, spawnPointIndex);
+		this.LocalPlayerWithIDCollectedMuffin(this.inst.GetMuffinTypeForPlayerController(playerController), newMID, x, y, z, muffinForPlayerController.PoolIndex, playerController.PlayerID, spawnPointIndex);
 		if (playerController.IsLocal)
 		{
 			this.CheckIfUnlockOccured();
@@ -242,16 +242,16 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 			else if (!aMuffin.Owner.Alive)
 			{
 				this.PlayerTouchedMuffin(aMuffin, aMuffin.Owner, false);
-				Vector3 vector = aMuffin.transform.position + Vector3.up;
+				Vector3 revivePosition = aMuffin.transform.position + Vector3.up;
 				TestGCWithRPC.Instance.SendMessageToAllPeersWithBytes("ReviveDeadPlayerGC", StringUtils.GetBytesFromParams(new object[]
 				{
-					vector.x,
-					vector.y,
-					vector.z
+					revivePosition.x,
+					revivePosition.y,
+					revivePosition.z
 				}), true);
 				// The local peer applies the revive itself right after sending it, since the
 				// broadcast is not handled locally here.
-				this.ReviveDeadPlayerRPC(vector.x, vector.y, vector.z);
+				this.ReviveDeadPlayerRPC(revivePosition.x, revivePosition.y, revivePosition.z);
 			}
 		}
 	}
@@ -310,9 +310,9 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 		int value = PrefsWriter.GetValue<int>(key, 0);
 		if (value < this.maxHeightReached)
 		{
-			int num = Mathf.RoundToInt(this.maxHeightReached);
-			PrefsWriter.SetValue<int>(key, num);
-			this.maxScore = num;
+			int roundedHeight = Mathf.RoundToInt(this.maxHeightReached);
+			PrefsWriter.SetValue<int>(key, roundedHeight);
+			this.maxScore = roundedHeight;
 		}
 		else
 		{
@@ -405,8 +405,8 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 		int spawnIndexRemote = this.inst.muffinSpawnPositions.Items.IndexOf(sp);
 		Vector3 vRemote = this.GetSpawnPoint(sp);
 		// Pool indices are taken before sending, so every peer spawns the same pooled objects.
-		int muffinIndexLocal = (int)this.inst.muffinPools[0].GetNextObject().PoolIndex;
-		int muffinIndexRemote = (int)this.inst.muffinPools[1].GetNextObject().PoolIndex;
+		int muffinIndexLocal = this.inst.muffinPools[0].GetNextObject().PoolIndex;
+		int muffinIndexRemote = this.inst.muffinPools[1].GetNextObject().PoolIndex;
 		TestGCWithRPC.Instance.SendMessageToAllPeersWithBytes("SpawnMuffinGC", StringUtils.GetBytesFromParams(new object[]
 		{
 			0,
@@ -441,20 +441,20 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 			{
 				this.gc.AttachRadarDotToTransform(muffin.transform, this.gc.muffinRadarDotTransform, this.gc.muffinRadarDotRed);
 			}
-			foreach (MuffinScript muffin2 in this.inst.muffinPools[1].Items)
+			foreach (MuffinScript muffin in this.inst.muffinPools[1].Items)
 			{
-				this.gc.AttachRadarDotToTransform(muffin2.transform, this.gc.muffinRadarDotTransform, this.gc.muffinRadarDotBlue);
+				this.gc.AttachRadarDotToTransform(muffin.transform, this.gc.muffinRadarDotTransform, this.gc.muffinRadarDotBlue);
 			}
 		}
 		else
 		{
-			foreach (MuffinScript muffin3 in this.inst.muffinPools[1].Items)
+			foreach (MuffinScript muffin in this.inst.muffinPools[1].Items)
 			{
-				this.gc.AttachRadarDotToTransform(muffin3.transform, this.gc.muffinRadarDotTransform, this.gc.muffinRadarDotRed);
+				this.gc.AttachRadarDotToTransform(muffin.transform, this.gc.muffinRadarDotTransform, this.gc.muffinRadarDotRed);
 			}
-			foreach (MuffinScript muffin4 in this.inst.muffinPools[0].Items)
+			foreach (MuffinScript muffin in this.inst.muffinPools[0].Items)
 			{
-				this.gc.AttachRadarDotToTransform(muffin4.transform, this.gc.muffinRadarDotTransform, this.gc.muffinRadarDotBlue);
+				this.gc.AttachRadarDotToTransform(muffin.transform, this.gc.muffinRadarDotTransform, this.gc.muffinRadarDotBlue);
 			}
 		}
 	}
@@ -542,9 +542,9 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 		// spawn never counts as climbing.
 		while (!GamePlayController.Instance.playerController.HadFirstJumped && !this.RemotePlayerController.HadFirstJumped)
 		{
-			foreach (PlayerController playerController2 in this.playerControllers)
+			foreach (PlayerController playerController in this.playerControllers)
 			{
-				this.heightReachedPerPlayer[playerController2] = 0f;
+				this.heightReachedPerPlayer[playerController] = 0f;
 			}
 			yield return null;
 		}
@@ -562,13 +562,13 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 				{
 					// Height is measured from initialHeight and only grows per player.
 					// maxHeightReached is the best of both, and that drives the displayed score.
-					float num = playerController.XForm.position.y - initialHeight;
-					if (num > this.heightReachedPerPlayer[playerController])
+					float height = playerController.XForm.position.y - initialHeight;
+					if (height > this.heightReachedPerPlayer[playerController])
 					{
-						this.heightReachedPerPlayer[playerController] = num;
-						if (this.maxHeightReached < num)
+						this.heightReachedPerPlayer[playerController] = height;
+						if (this.maxHeightReached < height)
 						{
-							this.maxHeightReached = num;
+							this.maxHeightReached = height;
 						}
 					}
 				}
@@ -595,14 +595,14 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 		MuffinSpawnPoint validMuffinSpawnPosition = this.GetValidMuffinSpawnPosition(aMuffin, pickUpItsOwn);
 		int newCharacter = (int)this.GetNewRandomCharacterType(aPC);
 		// The new pool index always comes from pool 0, whatever the muffin's type.
-		int newMID = (int)this.inst.muffinPools[0].GetNextObject().PoolIndex;
+		int newMID = this.inst.muffinPools[0].GetNextObject().PoolIndex;
 		int spawnPointIndex = this.inst.muffinSpawnPositions.Items.IndexOf(validMuffinSpawnPosition);
 		// The position fields are sent as zeros. The receiver does not use them for the spawn; it
 		// uses newMID and spawnPointIndex.
 		TestGCWithRPC.Instance.SendMessageToAllPeersWithBytes("PlayerTouchedMuffinGC", StringUtils.GetBytesFromParams(new object[]
 		{
 			aPC.PlayerID,
-			(int)aMuffin.PoolIndex,
+			aMuffin.PoolIndex,
 			0f,
 			0f,
 			0f,
@@ -610,7 +610,7 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 			newCharacter,
 			spawnPointIndex
 		}), true);
-		this.PlayerTouchedMuffinRPC(aPC.PlayerID, (int)aMuffin.PoolIndex, 0f, 0f, 0f, newMID, newCharacter, spawnPointIndex);
+		this.PlayerTouchedMuffinRPC(aPC.PlayerID, aMuffin.PoolIndex, 0f, 0f, 0f, newMID, newCharacter, spawnPointIndex);
 	}
 
 	protected void LocalPlayerWithIDCollectedMuffin(int muffinType, int muffinIndex, float x, float y, float z, int muffinToDeactivate, int aPlayerID, int spawnPointIndex)
@@ -634,8 +634,8 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 		{
 			this.firstMuffinToSpawn = null;
 		}
-		PlayerController key = this.playerControllers[aPlayerID];
-		this.muffinsPerPlayer[key]++;
+		PlayerController playerController = this.playerControllers[aPlayerID];
+		this.muffinsPerPlayer[playerController]++;
 		this.UpdateInGameMuffinCount();
 	}
 
@@ -682,9 +682,9 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 	protected override void ComputeScore()
 	{
 		Instantiator.Instance.ResetEnemySpawner = true;
-		foreach (PlayerController key in this.playerControllers)
+		foreach (PlayerController playerController in this.playerControllers)
 		{
-			this.muffinsPerPlayer[key] = 0;
+			this.muffinsPerPlayer[playerController] = 0;
 		}
 	}
 
@@ -777,8 +777,8 @@ internal class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 	/// </summary>
 	private Vector3 GetSpawnPoint(MuffinSpawnPoint sp)
 	{
-		Vector3 vector = UnityEngine.Random.onUnitSphere * sp.spawnPointRadius;
-		return sp.transform.position + new Vector3(vector.x, vector.y, 0f);
+		Vector3 offset = UnityEngine.Random.onUnitSphere * sp.spawnPointRadius;
+		return sp.transform.position + new Vector3(offset.x, offset.y, 0f);
 	}
 
 	public MuffinSpawnPoint GetFirstTimeValidMuffinSpawnPosition()

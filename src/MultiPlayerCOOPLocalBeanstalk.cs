@@ -137,7 +137,7 @@ public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerVersusBeanstalk
 	{
 		PlayerController playerController = playerControllers[pID];
 		MuffinScript muffin = inst.GetMuffinForPlayerController(playerController);
-		if ((bool)gc.Diablo)
+		if (gc.Diablo)
 		{
 			gc.Diablo.OneMuffinWasPicked();
 		}
@@ -264,16 +264,16 @@ public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerVersusBeanstalk
 				if (!aMuffin.Owner.Alive)
 				{
 					aMuffin.gameObject.SetActive(false);
-					MuffinSpawnPoint newMuffinSpawnPoint2 = GetValidMuffinSpawnPosition(aMuffin, false);
-					int randomCharacter2 =(int)GetNewRandomCharacterType(aPC);
-					Vector3 vector = aMuffin.transform.position + Vector3.up;
+					MuffinSpawnPoint newMuffinSpawnPoint = GetValidMuffinSpawnPosition(aMuffin, false);
+					int randomCharacter =(int)GetNewRandomCharacterType(aPC);
+					Vector3 revivePosition = aMuffin.transform.position + Vector3.up;
 					// The RPC carries the owner's ID rather than the toucher's, so the dead owner
 					// is the one who changes character.
-					NView.RPC("PlayerTouchedMuffinRPC", RPCMode.All, aMuffin.Owner.PlayerID, aMuffin.PoolIndex, 0f, 0f, 0f, inst.muffinPools[0].GetNextObject().PoolIndex, randomCharacter2, inst.muffinSpawnPositions.Items.IndexOf(newMuffinSpawnPoint2));
+					NView.RPC("PlayerTouchedMuffinRPC", RPCMode.All, aMuffin.Owner.PlayerID, aMuffin.PoolIndex, 0f, 0f, 0f, inst.muffinPools[0].GetNextObject().PoolIndex, randomCharacter, inst.muffinSpawnPositions.Items.IndexOf(newMuffinSpawnPoint));
 					// Revival is not sent on the Christmas level. It places the dead player one
 					// unit above the muffin.
 					if(!gc.ChristmasLevelLoaded)
-						NView.RPC("ReviveDeadPlayerRPC", RPCMode.All, vector);
+						NView.RPC("ReviveDeadPlayerRPC", RPCMode.All, revivePosition);
 				}
 			}
 		}
@@ -296,9 +296,9 @@ public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerVersusBeanstalk
 		{
 			DebugMuffin.LogWarning ("Network view has already beed destroyed. Could not rematch. I'm goin solo...");
 		}
-		foreach (PlayerController current in playerControllers)
+		foreach (PlayerController playerController in playerControllers)
 		{
-			heightReachedPerPlayer[current] = 0f;
+			heightReachedPerPlayer[playerController] = 0f;
 		}
 
 		gc.pauseMenuController.buttonLevelUpCharacters.gameObject.SetActive(false);
@@ -329,18 +329,18 @@ public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerVersusBeanstalk
 		// High scores are stored per level as whole numbers. For example, a height of 12.6 is
 		// saved as 13.
 		string preferenceToUse = "LocalCoopScore"+GamePlayController.Instance.LEVEL_ACTUALLY_LOADED;
-		int @value = PrefsWriter.GetValue(preferenceToUse, 0);
+		int savedScore = PrefsWriter.GetValue(preferenceToUse, 0);
 		// The saved int is compared with the float height, so a stored 13 against a height of 12.6
 		// keeps 13 as maxScore.
-		if (@value < maxHeightReached)
+		if (savedScore < maxHeightReached)
 		{
-			int num = Mathf.RoundToInt(maxHeightReached);
-			PrefsWriter.SetValue(preferenceToUse, num);
-			maxScore = num;
+			int roundedHeight = Mathf.RoundToInt(maxHeightReached);
+			PrefsWriter.SetValue(preferenceToUse, roundedHeight);
+			maxScore = roundedHeight;
 		}
 		else
 		{
-			maxScore = @value;
+			maxScore = savedScore;
 		}
 		gc.ResetToInitialPlayerSpawnPosition();
 		gc.pauseMenuController.scorePlayerRed.transform.parent.gameObject.SetActive(false);
@@ -370,7 +370,7 @@ public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerVersusBeanstalk
 	
 	public override void ReadyToStartLevel()
 	{
-		if ((bool)gc.TutorialGUIManager)
+		if (gc.TutorialGUIManager)
 		{
 			gc.TutorialGUIManager.DeactivateAndDestroy();
 		}
@@ -427,24 +427,24 @@ public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerVersusBeanstalk
 	{
 		if(Network.isServer)
 		{
-			foreach(MuffinScript curr in inst.muffinPools[0].Items)
+			foreach(MuffinScript muffin in inst.muffinPools[0].Items)
 			{
-				gc.AttachRadarDotToTransform(curr.transform, gc.muffinRadarDotTransform, gc.muffinRadarDotRed);
+				gc.AttachRadarDotToTransform(muffin.transform, gc.muffinRadarDotTransform, gc.muffinRadarDotRed);
 			}
-			foreach(MuffinScript curr in inst.muffinPools[1].Items)
+			foreach(MuffinScript muffin in inst.muffinPools[1].Items)
 			{
-				gc.AttachRadarDotToTransform(curr.transform, gc.muffinRadarDotTransform, gc.muffinRadarDotBlue);
+				gc.AttachRadarDotToTransform(muffin.transform, gc.muffinRadarDotTransform, gc.muffinRadarDotBlue);
 			}
 		}
 		else
 		{
-			foreach (MuffinScript current in inst.muffinPools[1].Items)
+			foreach (MuffinScript muffin in inst.muffinPools[1].Items)
 			{
-				gc.AttachRadarDotToTransform(current.transform, gc.muffinRadarDotTransform, gc.muffinRadarDotRed);
+				gc.AttachRadarDotToTransform(muffin.transform, gc.muffinRadarDotTransform, gc.muffinRadarDotRed);
 			}
-			foreach (MuffinScript current in inst.muffinPools[0].Items)
+			foreach (MuffinScript muffin in inst.muffinPools[0].Items)
 			{
-				gc.AttachRadarDotToTransform(current.transform, gc.muffinRadarDotTransform, gc.muffinRadarDotBlue);
+				gc.AttachRadarDotToTransform(muffin.transform, gc.muffinRadarDotTransform, gc.muffinRadarDotBlue);
 			}
 		}
 	}
@@ -465,7 +465,7 @@ public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerVersusBeanstalk
 	{
 		SpawnLevelModule();
 		SpawnLevelModule();
-		NView.RPC("InitGameplayRPC", RPCMode.All, new object[0]);
+		NView.RPC("InitGameplayRPC", RPCMode.All);
 		while(gameObject.activeInHierarchy)
 		{
 			// Nothing spawns until both players have registered.
@@ -592,12 +592,12 @@ public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerVersusBeanstalk
 		}
 		else if (firstMuffinToSpawn != null)
 		{
-			MuffinSpawnPoint sp1 = inst.muffinSpawnPositions.Items[spawnPointIndex];
-			Vector3 v1 = firstMuffinToSpawn.spawnPoint.transform.position;
-			Vector3 v2 = sp1.transform.position;
-			inst.SpawnMuffin(firstMuffinToSpawn.muffinType,muffinIndex, v1.x, v1.y, v1.z, firstMuffinToSpawn.index);
+			MuffinSpawnPoint secondSpawnPoint = inst.muffinSpawnPositions.Items[spawnPointIndex];
+			Vector3 firstPosition = firstMuffinToSpawn.spawnPoint.transform.position;
+			Vector3 secondPosition = secondSpawnPoint.transform.position;
+			inst.SpawnMuffin(firstMuffinToSpawn.muffinType,muffinIndex, firstPosition.x, firstPosition.y, firstPosition.z, firstMuffinToSpawn.index);
 			// Both spawns reuse the same muffinIndex.
-			inst.SpawnMuffin(muffinType,muffinIndex, v2.x, v2.y, v2.z, spawnPointIndex);
+			inst.SpawnMuffin(muffinType,muffinIndex, secondPosition.x, secondPosition.y, secondPosition.z, spawnPointIndex);
 			firstMuffinToSpawn = null;
 		}
 		UpdateInGameMuffinCount();
@@ -612,9 +612,9 @@ public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerVersusBeanstalk
 		// Heights stay at zero until either player makes a first jump.
 		while (!gc.playerController.HadFirstJumped && !RemotePlayerController.HadFirstJumped)
 		{
-			foreach (PlayerController current in playerControllers)
+			foreach (PlayerController playerController in playerControllers)
 			{
-				heightReachedPerPlayer[current] = 0f;
+				heightReachedPerPlayer[playerController] = 0f;
 				DebugMuffin.LogSelneren ("Resetting height");
 			}
 			yield return null;
@@ -622,19 +622,19 @@ public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerVersusBeanstalk
 		UpdateInGameMuffinCount();
 		while (gameObject.activeInHierarchy)
 		{
-			foreach (PlayerController current2 in playerControllers)
+			foreach (PlayerController playerController in playerControllers)
 			{
-				if (current2.HadFirstJumped)
+				if (playerController.HadFirstJumped)
 				{
 					// The height is measured from initialHeight. For example, y = 12.5 with
 					// initialHeight = 2.5 gives 10.
-					float num = current2.XForm.position.y - initialHeight;
-					if (num > heightReachedPerPlayer[current2])
+					float height = playerController.XForm.position.y - initialHeight;
+					if (height > heightReachedPerPlayer[playerController])
 					{
-						heightReachedPerPlayer[current2] = num;
-						if (maxHeightReached < num)
+						heightReachedPerPlayer[playerController] = height;
+						if (maxHeightReached < height)
 						{
-							maxHeightReached = num;
+							maxHeightReached = height;
 						}
 					}
 				}

@@ -303,10 +303,10 @@ public class MultiPlayerGC : MultiPlayer
 	protected virtual IEnumerator SpawnMuffinCR()
 	{
 		yield return new WaitForSeconds(0.5f);
-		object[] muffin = FirstMuffinArgs();
-		Tell("SpawnMuffin", muffin);
+		object[] muffinArgs = FirstMuffinArgs();
+		Tell("SpawnMuffin", muffinArgs);
 		yield return new WaitForSeconds(networkLag.GetOneWayLagInSeconds());
-		SpawnMuffinRPC((int)muffin[0], (int)muffin[1], (float)muffin[2], (float)muffin[3], (float)muffin[4], (int)muffin[5]);
+		SpawnMuffinRPC((int)muffinArgs[0], (int)muffinArgs[1], (float)muffinArgs[2], (float)muffinArgs[3], (float)muffinArgs[4], (int)muffinArgs[5]);
 	}
 
 	public void SpawnMuffinGC(byte[] bytes)

@@ -271,18 +271,17 @@ public class MultiPlayerGCBeanstalk : MultiPlayerGC {
 			resetToInitialState = true;
 		}
 		yield return StartCoroutine(SpawnTimeOut());
-		foreach (PlayerController pc3 in playerControllers) {
-			if (networkPlayerSyncGCForRemotePlayer && !pc3.IsLocal) {
-				Vector3 v = gc.playerSpawnPositions[pc3.PlayerID].position;
-				networkPlayerSyncGCForRemotePlayer.ResetPosition(v);
+		foreach (PlayerController pc in playerControllers) {
+			if (networkPlayerSyncGCForRemotePlayer && !pc.IsLocal) {
+				networkPlayerSyncGCForRemotePlayer.ResetPosition(gc.playerSpawnPositions[pc.PlayerID].position);
 			}
 		}
 		if (isOnlineMultiplayerServer) {
-			foreach (PlayerController pc2 in playerControllers) {
+			foreach (PlayerController pc in playerControllers) {
 				TestGCWithRPC.Instance.SendMessageToAllPeersWithBytes(
-					"ActivatePlayerGC", StringUtils.GetBytesFromString(pc2.PlayerID.ToString())
+					"ActivatePlayerGC", StringUtils.GetBytesFromString(pc.PlayerID.ToString())
 				);
-				ActivatePlayerRPC(pc2.PlayerID);
+				ActivatePlayerRPC(pc.PlayerID);
 			}
 			yield return StartCoroutine(WaitToActivatePlayersCoroutine());
 			foreach (PlayerController pc in playerControllers) {
@@ -563,11 +562,11 @@ public class MultiPlayerGCBeanstalk : MultiPlayerGC {
 		// high-score popup.
 		string aKeyString = "LevelHighScore_" + ( GamePlayController.Instance.LEVEL_ACTUALLY_LOADED - 2);
 		
-		float muffinsbefore = prefsKeeper.LevelHighScore;
+		float highScoreBefore = prefsKeeper.LevelHighScore;
 		
-		if( height > muffinsbefore )
+		if( height > highScoreBefore )
 		{
-			muffinsbefore = height;
+			highScoreBefore = height;
 			// The score is floored so the stored, posted and shown numbers all match; e.g. 12.8 m
 			// is saved as 12.
 			int newIntpref = Mathf.FloorToInt(height); //little improvement, to show the same number

@@ -65,7 +65,7 @@ public class MultiPlayerVersusBeanstalk : MultiPlayerVersus
 				}
 				// Heights are measured from the start position, e.g. a y of 10.5915878 records 10
 				// m.
-				float height = pc.XForm.position.y - 0.5915878f;
+				float height = pc.XForm.position.y - initialHeight;
 				if (!(height > heightReachedPerPlayer[pc]))
 				{
 					continue;
@@ -217,11 +217,11 @@ public class MultiPlayerVersusBeanstalk : MultiPlayerVersus
 		// deactivated and the round ends at once.
 		if (heightReachedPerPlayer[playerController] < maxHeightReached)
 		{
-			foreach (PlayerController playerController2 in playerControllers)
+			foreach (PlayerController player in playerControllers)
 			{
-				DeactivatePlayerRPC(playerController2.PlayerID);
-				playerController2.DetonateEggsAndMines();
-				DebugMuffin.LogBari("deactivating: " + playerController2.name);
+				DeactivatePlayerRPC(player.PlayerID);
+				player.DetonateEggsAndMines();
+				DebugMuffin.LogBari("deactivating: " + player.name);
 			}
 			ShowDeathScreen();
 		}
@@ -267,11 +267,11 @@ public class MultiPlayerVersusBeanstalk : MultiPlayerVersus
 		loadedPlayers.Remove(playerController);
 		if (heightReachedPerPlayer[playerController] < maxHeightReached)
 		{
-			foreach (PlayerController playerController2 in playerControllers)
+			foreach (PlayerController player in playerControllers)
 			{
-				DeactivatePlayerRPC(playerController2.PlayerID);
-				playerController2.DetonateEggsAndMines();
-				DebugMuffin.LogBari("deactivating: " + playerController2.name);
+				DeactivatePlayerRPC(player.PlayerID);
+				player.DetonateEggsAndMines();
+				DebugMuffin.LogBari("deactivating: " + player.name);
 			}
 			ShowDeathScreen();
 		}
@@ -312,13 +312,13 @@ public class MultiPlayerVersusBeanstalk : MultiPlayerVersus
 
 	protected override void ComputeScore()
 	{
-		bool speedRun = false;
+		bool isDraw = false;
 		// Exact float equality counts as a draw, in which nobody is given a round win.
 		if (heightReachedPerPlayer[gc.playerController] == heightReachedPerPlayer[RemotePlayerController])
 		{
 			gc.popUpSystem.AddSimpleMessage(Language.Instance.GetText("DRAW"), OnGoingSoloDismiss, gc.popUpSystem.popupSimple, false);
 			gc.popUpSystem.ShowAllMessages();
-			speedRun = true;
+			isDraw = true;
 		}
 		else if (heightReachedPerPlayer[gc.playerController] > heightReachedPerPlayer[RemotePlayerController])
 		{
@@ -335,7 +335,7 @@ public class MultiPlayerVersusBeanstalk : MultiPlayerVersus
 		{
 			// Every player at the maximum gets a win; the draw check above keeps a tie from
 			// awarding both.
-			if (!speedRun && heightReachedPerPlayer[playerController] == maxHeightReached)
+			if (!isDraw && heightReachedPerPlayer[playerController] == maxHeightReached)
 			{
 				versusWins[playerController]++;
 				// Reaching matchesNeededToWin ends the match and resets all win counts and the
@@ -345,9 +345,9 @@ public class MultiPlayerVersusBeanstalk : MultiPlayerVersus
 					string messageTxt = ((!playerController.IsRemote) ? Language.Instance.GetText("YOU_WIN") : Language.Instance.GetText("YOU_LOSE"));
 					gc.popUpSystem.AddPopupWithButtonsMessage(messageTxt, new EventHandler[3] { OnRematchClicked, OnNewStageClicked, OnbuttonQuitYesPressed }, gc.popUpSystem.popupWithThreeButtons, gc.soundPop);
 					gc.popUpSystem.ShowAllMessages();
-					foreach (PlayerController playerController2 in playerControllers)
+					foreach (PlayerController player in playerControllers)
 					{
-						versusWins[playerController2] = 0;
+						versusWins[player] = 0;
 					}
 					roundNumber = 1;
 				}
@@ -452,20 +452,20 @@ public class MultiPlayerVersusBeanstalk : MultiPlayerVersus
 
 	protected bool IsAnewHighScore(float height)
 	{
-		string llKey = "LevelHighScore_" + (GamePlayController.Instance.LEVEL_ACTUALLY_LOADED - 2);
-		float num = prefsKeeper.LevelHighScore;
-		if (height > num)
+		string highScoreKey = "LevelHighScore_" + (GamePlayController.Instance.LEVEL_ACTUALLY_LOADED - 2);
+		float highScore = prefsKeeper.LevelHighScore;
+		if (height > highScore)
 		{
-			num = height;
+			highScore = height;
 			// The record is stored as whole metres, e.g. 12.8 m is saved as 12.
-			int num2 = Mathf.FloorToInt(height);
+			int flooredHeight = Mathf.FloorToInt(height);
 			// Local co-op results are kept out of the leaderboard; they are still saved locally.
 			if (PrefsWriter.PlayMode != PlayMode.MultiplayerCOOPLocal)
 			{
-				Achievements.PostLeaderboardResult(Achievements.Leaderboard.TotalMuffinsOnLevelBeanstalk, num2, false);
+				Achievements.PostLeaderboardResult(Achievements.Leaderboard.TotalMuffinsOnLevelBeanstalk, flooredHeight, false);
 			}
-			prefsKeeper.SetValueCSPM(llKey, num2);
-			prefsKeeper.LevelHighScore = num2;
+			prefsKeeper.SetValueCSPM(highScoreKey, flooredHeight);
+			prefsKeeper.LevelHighScore = flooredHeight;
 			return true;
 		}
 		return false;
