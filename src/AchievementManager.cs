@@ -641,7 +641,7 @@ public class AchievementManager
     /// <summary>
     /// Achievement for killing the MonsterHopper Boss
     /// </summary>
-    public static void AchMonsterHopperKillCheck(int p)
+    public static void AchMonsterHopperKillCheck(int kills)
     {
         if (GConst.UseNearMe)
         {
@@ -650,10 +650,10 @@ public class AchievementManager
 
         string id = "1196662";
         string name = "It's a me";
-        if (!PrefsWriter.GetValue<bool>(id + "_POSTED", false) && p > 0)
+        if (!PrefsWriter.GetValue<bool>(id + "_POSTED", false) && kills > 0)
         {
             // The hopper kills passed in add up in prefs until they reach 100.
-            int val = PrefsWriter.GetValue<int>(id, 0) + p;
+            int val = PrefsWriter.GetValue<int>(id, 0) + kills;
             if (val >= 100)
             {
                 PostAchivement(id, name, 100.0f, val);
@@ -1275,30 +1275,30 @@ public class AchievementManager
         }
 
         // These muffin thresholds match AchTotalMuffinsCollected and read the saved MuffinCount.
-        int totalKills = GamePlayController.Instance.PrefKeeper.MuffinCount;
+        int muffinCount = GamePlayController.Instance.PrefKeeper.MuffinCount;
         id = "1196762";
         name = "Kitchen Helper";
-        if (totalKills >= 1000)
+        if (muffinCount >= 1000)
         {
-            PostAchivement(id, name, totalKills);
+            PostAchivement(id, name, muffinCount);
         }
 
         id = "1196772";
         name = "Master Chef";
-        if (totalKills >= 3000)
+        if (muffinCount >= 3000)
         {
-            PostAchivement(id, name, totalKills);
+            PostAchivement(id, name, muffinCount);
         }
 
         id = "1196782";
         name = "Hardcore Cook";
-        if (totalKills >= 5000)
+        if (muffinCount >= 5000)
         {
-            PostAchivement(id, name, totalKills);
+            PostAchivement(id, name, muffinCount);
         }
 
         // The total kill count is read from the ACH_TOTAL_KILL pref.
-        totalKills = PrefsWriter.GetValue<int>("ACH_TOTAL_KILL", 0);
+        int totalKills = PrefsWriter.GetValue<int>("ACH_TOTAL_KILL", 0);
         id = "1196792";
         name = "Weekend Hunter";
         if (totalKills >= 2000)

@@ -257,9 +257,9 @@ public class Camera2D: MonoBehaviour
 			return maxX;	
 		}
 		// Reads the left key on purpose. The right bound is stored as the negated left one.
-		float maxXFromPrefs = EPP.GetFloat("PP_CameraLimitLeft_"+Screen.width+"_"+Screen.height+"_"+GamePlayController.Instance.LEVEL_ACTUALLY_LOADED, -1000f); 
-		if(maxXFromPrefs != -1000f && !useManualZooming){
-			minX = maxXFromPrefs;
+		float minXFromPrefs = EPP.GetFloat("PP_CameraLimitLeft_"+Screen.width+"_"+Screen.height+"_"+GamePlayController.Instance.LEVEL_ACTUALLY_LOADED, -1000f); 
+		if(minXFromPrefs != -1000f && !useManualZooming){
+			minX = minXFromPrefs;
 			maxX = -minX;
 			return maxX;
 		}
@@ -316,8 +316,7 @@ public class Camera2D: MonoBehaviour
     IEnumerator ShakeCamera(float amount) {
 		float xdir = UnityEngine.Random.Range(-1f, 1f);
 		float ydir = UnityEngine.Random.Range(-1f, 1f);
-		Vector3 offsetV = new Vector3(xdir, ydir, 0f) * amount;
-		Vector3 targetpoz = offsetV;
+		Vector3 targetpoz = new Vector3(xdir, ydir, 0f) * amount;
 		// Lerp by shakeSpeed·deltaTime only approaches the target, so the 0.01 threshold is what
 		// ends each loop. A shakeSpeed of 0 never ends.
 		while(Vector3.Distance(mainCameraTransform.localPosition, targetpoz)> 0.01f)
@@ -338,8 +337,7 @@ public class Camera2D: MonoBehaviour
     IEnumerator ShakeCameraCombined(float amount) {
 		float xdir = UnityEngine.Random.Range(-1f, 1f);
 		float ydir = UnityEngine.Random.Range(-1f, 1f);
-		Vector3 offsetV = new Vector3(xdir, ydir, 0f) * amount / 10;
-		Vector3 targetpoz = offsetV;
+		Vector3 targetpoz = new Vector3(xdir, ydir, 0f) * amount / 10;
 		
 		// Random.Range(int,int) excludes 2, so this yields -1, 0 or 1. Mathf.Sign(0) returns 1, so
 		// the sign is +1 two times in three.

@@ -163,8 +163,8 @@ public static class ConditionalCompile
 		{
 			if(!Application.isEditor)
 			{
-				AndroidJavaClass b = new AndroidJavaClass("android.os.Build");
-				return b.GetStatic<string>("MODEL");
+				AndroidJavaClass build = new AndroidJavaClass("android.os.Build");
+				return build.GetStatic<string>("MODEL");
 			}
 			else
 			{
@@ -179,8 +179,7 @@ public static class ConditionalCompile
 		{
 			PrefsWriter.SetValue("modelPosted", true);
 			
-			string model = SystemInfo.deviceModel;
-			Analytics.logPageView("MODEL", model);
+			Analytics.logPageView("MODEL", SystemInfo.deviceModel);
 			Analytics.logPageView("OS", SystemInfo.operatingSystem);
 		}
 	}
@@ -263,9 +262,9 @@ public static class ConditionalCompile
 
 	public static IEnumerator RealTimeWaitForSeconds(float amount)
     {
-		float timer = Time.realtimeSinceStartup;
+		float startTime = Time.realtimeSinceStartup;
 		
-		while(Time.realtimeSinceStartup - timer <= amount)
+		while(Time.realtimeSinceStartup - startTime <= amount)
 		{
 			yield return null;
 		}

@@ -79,8 +79,7 @@ public class DifficultyManager
         // power gives NaN.
         float playerSecsToReachCurrentLevel = MinutesRequiredToReachPlayerLevel(playerLevel) * 438f;
         float playerSecsToReachLastLevel = MinutesRequiredToReachPlayerLevel(playerLevel - 1) * 438f;
-        int val = (int)(playerSecsToReachCurrentLevel - playerSecsToReachLastLevel);
-        return val;
+        return (int)(playerSecsToReachCurrentLevel - playerSecsToReachLastLevel);
     }
 
     public static float TimeBetweenFormations(float maxEnemiesOnScreenPerDifficulty, int difficultyInt, float averageEnemiesPerFormations, float averageTimeoutsPerFormations)

@@ -48,7 +48,7 @@ public class FallOffTrigger : MonoBehaviour {
         {
             col.gameObject.GetComponent<IceCube>().ForceBreake();
         }
-        else if (col.gameObject.layer != 8)
+        else if (col.gameObject.layer != PlayerController.GROUND_LAYER)
         {
              
             col.gameObject.SetActive(false);

@@ -87,7 +87,6 @@ public class LevelModuleController : MonoBehaviour {
         spawnHeight = modules[currentModuleIndex].height / 2f;
 
         firstModulePosition = modules[currentModuleIndex].transform.position;
-        LevelModule firstModule = modules[currentModuleIndex];
 
         // Parenting to the camera makes the background follow the view; its local y is then offset
         // against climbed height for parallax.
@@ -138,14 +137,14 @@ public class LevelModuleController : MonoBehaviour {
         if(highScoreMesh)
         {
             string highScoreStr = "HighScore";
-            int val = GamePlayController.Instance.PrefKeeper.LevelHighScore;
-            highScoreMesh.SetText("-----" + highScoreStr + ": " + val + "m", true);
+            int highScore = GamePlayController.Instance.PrefKeeper.LevelHighScore;
+            highScoreMesh.SetText("-----" + highScoreStr + ": " + highScore + "m", true);
 
-            if (val > 0)
+            if (highScore > 0)
             {
                 // Puts the marker at the world y equal to the best score, so one metre is one
                 // world unit.
-                highScoreMesh.transform.position = new Vector3(highScoreMesh.transform.position.x, val, highScoreMesh.transform.position.z);
+                highScoreMesh.transform.position = new Vector3(highScoreMesh.transform.position.x, highScore, highScoreMesh.transform.position.z);
             }
         }
     }
@@ -263,8 +262,8 @@ public class LevelModuleController : MonoBehaviour {
         GamePlayController.Instance.currCamera.RecalculateLimits();
 
         SetUpHighScoreMesh();
-        foreach(GameObject obj in propGroups)
-        obj.gameObject.SetActive(false);
+        foreach(GameObject propGroup in propGroups)
+        propGroup.gameObject.SetActive(false);
     }
 
 

@@ -710,17 +710,17 @@ public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurcha
 
     private bool ShowMonsterStats()
     {
-        int level = GetLastUnlockedMonster();
+        int lastMonster = GetLastUnlockedMonster();
 
-        if (level != -1)
+        if (lastMonster != -1)
         {
             // The upper bound of the int Random.Range is exclusive, so the + 1 lets the last index
             // returned by GetLastUnlockedMonster be drawn.
-            int random = Random.Range(0, level + 1);
-            int killed = PrefsWriter.GetValueCSPM("KilledBy_" + ((MonsterType)random).ToString(), 0);
-            int died = (int)PrefsWriter.GetValueCSPM("DyingWithAnger_" + ((MonsterType)random).ToString(), 0);
-            int avoid = PrefsWriter.GetValueCSPM("OwnedIt_" + ((MonsterType)random).ToString(), 0); 
-            loadingScreen.ShowMonsterStats((MonsterType)random, killed, died, avoid);
+            int monsterIndex = Random.Range(0, lastMonster + 1);
+            int killed = PrefsWriter.GetValueCSPM("KilledBy_" + ((MonsterType)monsterIndex).ToString(), 0);
+            int died = PrefsWriter.GetValueCSPM("DyingWithAnger_" + ((MonsterType)monsterIndex).ToString(), 0);
+            int avoid = PrefsWriter.GetValueCSPM("OwnedIt_" + ((MonsterType)monsterIndex).ToString(), 0); 
+            loadingScreen.ShowMonsterStats((MonsterType)monsterIndex, killed, died, avoid);
             return true;
         }
         return false;

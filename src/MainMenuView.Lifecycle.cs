@@ -645,12 +645,12 @@ public partial class MainMenuView : MonoBehaviour, IGetProductsListener, IPurcha
 	/// </summary>
 	private void GetCheckMarkReferences()
 	{
-		checkmarkSoundFx			= (MeshRenderer)buttonSoundToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-		checkmarkMusic				= (MeshRenderer)buttonMusicToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-		checkmarkVoiceFx			= (MeshRenderer)buttonVfxToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-		if(buttonJoystickUpToggle) checkmarkJoystickUp		= (MeshRenderer)buttonJoystickUpToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-		if(buttonJoystickUpToggleMac) checkmarkJoystickUpMac	= (MeshRenderer)buttonJoystickUpToggleMac.transform.GetChild(0).GetComponent<MeshRenderer>();
-		if(buttonBluetoothToggle) checkmarkBluetoothArcade	= (MeshRenderer)buttonBluetoothToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+		checkmarkSoundFx			= buttonSoundToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+		checkmarkMusic				= buttonMusicToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+		checkmarkVoiceFx			= buttonVfxToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+		if(buttonJoystickUpToggle) checkmarkJoystickUp		= buttonJoystickUpToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+		if(buttonJoystickUpToggleMac) checkmarkJoystickUpMac	= buttonJoystickUpToggleMac.transform.GetChild(0).GetComponent<MeshRenderer>();
+		if(buttonBluetoothToggle) checkmarkBluetoothArcade	= buttonBluetoothToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
 	}
 	
 	private void Start()

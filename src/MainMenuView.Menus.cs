@@ -96,21 +96,21 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
                 // at the end.
                 int highScore = PrefsWriter.GetValueCSPM<int>("LevelHighScore_" + 2, 0, i, j);
                 bool unlocked = PrefsWriter.GetValueCSPM<bool>("LevelUnlocked" + 2, false, i, j);
-                int num;
+                int level;
                 // Shifts entries 3..6 down one place each, so level 3 goes to 2, level 4 to 3 and
                 // so on up to level 6 going to 5.
-                for (num = 2; num < 6; num++)
+                for (level = 2; level < 6; level++)
                 {
-                    int nextHighScore = PrefsWriter.GetValueCSPM<int>("LevelHighScore_" + (num + 1), 0, i, j);
-                    bool nextUnlocked = PrefsWriter.GetValueCSPM<bool>("LevelUnlocked" + (num + 1), false, i, j);
-                    PrefsWriter.SetValueCSPM<bool>("LevelUnlocked" + num, nextUnlocked, i, j);
-                    PrefsWriter.SetValueCSPM<int>("LevelHighScore_" + num, nextHighScore, i, j);
+                    int nextHighScore = PrefsWriter.GetValueCSPM<int>("LevelHighScore_" + (level + 1), 0, i, j);
+                    bool nextUnlocked = PrefsWriter.GetValueCSPM<bool>("LevelUnlocked" + (level + 1), false, i, j);
+                    PrefsWriter.SetValueCSPM<bool>("LevelUnlocked" + level, nextUnlocked, i, j);
+                    PrefsWriter.SetValueCSPM<int>("LevelHighScore_" + level, nextHighScore, i, j);
                 }
-                // When the loop ends num is 6, so the saved level 2 score and unlock flag land in
+                // When the loop ends level is 6, so the saved level 2 score and unlock flag land in
                 // slot 6. This completes a left rotation of levels 2..6; running it twice rotates
                 // twice, so it must only run once per save.
-                PrefsWriter.SetValueCSPM<int>("LevelHighScore_" + num, highScore, i, j);
-                PrefsWriter.SetValueCSPM<bool>("LevelUnlocked" + num, unlocked, i, j);
+                PrefsWriter.SetValueCSPM<int>("LevelHighScore_" + level, highScore, i, j);
+                PrefsWriter.SetValueCSPM<bool>("LevelUnlocked" + level, unlocked, i, j);
             }
         }
     }
@@ -130,8 +130,8 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
                 MeshRenderer[] unlockedStars = unlockedItem.starMeshes;
                 for (int j = 0; j < unlockedStars.Length; j++)
                 {
-                    MeshRenderer meshRenderer = unlockedStars[j];
-                    meshRenderer.gameObject.SetActive(true);
+                    MeshRenderer star = unlockedStars[j];
+                    star.gameObject.SetActive(true);
                 }
                 this.SetStarsMaterial(unlockedItem.starMeshes, i);
             }
@@ -144,8 +144,8 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
                 MeshRenderer[] lockedStars = lockedItem.starMeshes;
                 for (int j = 0; j < lockedStars.Length; j++)
                 {
-                    MeshRenderer meshRenderer2 = lockedStars[j];
-                    meshRenderer2.gameObject.SetActive(false);
+                    MeshRenderer star = lockedStars[j];
+                    star.gameObject.SetActive(false);
                 }
             }
         }
@@ -155,8 +155,8 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
         MeshRenderer[] lastStars = lastItem.starMeshes;
         for (int j = 0; j < lastStars.Length; j++)
         {
-            MeshRenderer meshRenderer3 = lastStars[j];
-            meshRenderer3.gameObject.SetActive(false);
+            MeshRenderer star = lastStars[j];
+            star.gameObject.SetActive(false);
         }
     }
 
@@ -590,25 +590,25 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
             this.TweenKnights();
             // The layout component sits on the first child of the camera button; the screen still
             // opens without it, only logging an error.
-            GUILayoutCreator component = this.buttonPostionCamera.transform.GetChild(0).GetComponent<GUILayoutCreator>();
-            if (component)
+            GUILayoutCreator layoutCreator = this.buttonPostionCamera.transform.GetChild(0).GetComponent<GUILayoutCreator>();
+            if (layoutCreator)
             {
-                component.Init();
+                layoutCreator.Init();
                 return;
             }
-            DebugMuffin.LogError("LayoutManager not found", new object[0]);
+            DebugMuffin.LogError("LayoutManager not found");
         }
     }
 
     public void ResetButtonPositions()
     {
-        GUILayoutCreator component = this.buttonPostionCamera.transform.GetChild(0).GetComponent<GUILayoutCreator>();
-        if (component)
+        GUILayoutCreator layoutCreator = this.buttonPostionCamera.transform.GetChild(0).GetComponent<GUILayoutCreator>();
+        if (layoutCreator)
         {
-            component.LoadDefaultButtonPosFromPref();
+            layoutCreator.LoadDefaultButtonPosFromPref();
             return;
         }
-        DebugMuffin.LogError("LayoutManager not found", new object[0]);
+        DebugMuffin.LogError("LayoutManager not found");
     }
 
     public void ShowLocalMultiplayerMenu(bool aValue)
@@ -638,13 +638,13 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
         this.knightBlue.MoveTo(this.knightBluePosMulti.position, 0.5f, 0f, EaseType.easeOutExpo, "knightBlueTween");
     }
 
-    public void SetHostButtonsEnabled(bool p)
+    public void SetHostButtonsEnabled(bool enabled)
     {
         HostButton[] hostButtons = this.hostArray.Items.ToArray();
         for (int i = 0; i < hostButtons.Length; i++)
         {
             HostButton hostButton = hostButtons[i];
-            hostButton.enabled = p;
+            hostButton.enabled = enabled;
         }
     }
 

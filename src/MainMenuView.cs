@@ -367,9 +367,9 @@ public partial class MainMenuView : MonoBehaviour, OuyaSDK.IGetProductsListener,
     {
         // The sender carries the previously active SystemLanguage, not a UI object; a sender of
         // any other type makes this cast throw.
-        SystemLanguage l = (SystemLanguage)sender;
+        SystemLanguage previousLanguage = (SystemLanguage)sender;
         
-        if( l != SystemLanguage.Chinese && Language.Instance.CurrentLanguage == SystemLanguage.Chinese)
+        if( previousLanguage != SystemLanguage.Chinese && Language.Instance.CurrentLanguage == SystemLanguage.Chinese)
         {
         }
     }

@@ -65,8 +65,7 @@ public class MogaController : MonoBehaviour {
 	private static void _internalInit() {
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		AndroidJavaObject controller = getInstance(activity);
-		mController = controller;
+		mController = getInstance(activity);
 	}
 	
 	void Update()

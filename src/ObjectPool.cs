@@ -111,13 +111,13 @@ public class ObjectPool<T> where T: Component
     
     public override string ToString()
     {
-        string a = "count = " + Items.Count;
+        string result = "count = " + Items.Count;
 
         for (int i = 0; i < Items.Count; i++)
         {
-            a += "\n" + Items[i].name;
+            result += "\n" + Items[i].name;
         }
 
-        return a;
+        return result;
     }
 }

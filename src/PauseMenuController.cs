@@ -1592,8 +1592,8 @@ public class PauseMenuController : MonoBehaviour, OuyaSDK.IGetProductsListener, 
     
     public int PerksUnlocked()
     {
-        int totalMuffins = GamePlayController.Instance.PrefKeeper.GetValueCSPM(PlayerType.CharacterType.PerkSlots.ToString(), 0);
-        return Mathf.Clamp(totalMuffins, 0, 5);
+        int perkSlots = GamePlayController.Instance.PrefKeeper.GetValueCSPM(PlayerType.CharacterType.PerkSlots.ToString(), 0);
+        return Mathf.Clamp(perkSlots, 0, 5);
     }
 
     void HideNextUnlockGroup()
